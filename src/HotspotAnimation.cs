@@ -1,0 +1,10 @@
+using JetBrains.Annotations;
+
+/// <summary>
+/// Hotspot that triggers a model animation.
+/// </summary>
+public class HotspotAnimation : Hotspot
+{
+	[UsedImplicitly]
+	public ModelAnimation Animation;
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// The base InitObject does nothing; subclasses configure the spawned object.
+/// </summary>
+public class UIMenuItem {
+    public GameObject prefab;
+    public UnityAction action;
+
+    public UIMenuItem(GameObject go, UnityAction a) {
+        prefab = go;
+        action = a;
+    }
+
+    public virtual void InitObject(GameObject spawnedObj) { }
+}

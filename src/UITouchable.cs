@@ -1,0 +1,8 @@
+using UnityEngine.UI;
+
+public class UITouchable : Graphic {
+	protected override void Awake() {
+		// Fully transparent, so it draws nothing visible but can still receive raycasts.
+		color = new UnityEngine.Color(0, 0, 0, 0);
+	}
+}
