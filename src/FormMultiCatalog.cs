@@ -493,13 +493,13 @@ public class FormMultiCatalog : FormBase
 		}
 		
 		// Snap must initialize after the tiles exist.
-		CatalogSelectView.GetComponent<ObderexHorizontalSnap>().Initialize();
+		CatalogSelectView.GetComponent<ObderexHorizontalSnap>().Initialize(0);
 	}
 
 	void ShowModalErrorMessage(string message)
 	{
 		BaseFormPopUpText.Settings settings = new BaseFormPopUpText.Settings("Error", message);
-		settings.InitConfirmation();
+		settings.InitConfirmation(null);
 		PopUpManager.Instance.ShowTextPopUp(settings);
 	}
 	

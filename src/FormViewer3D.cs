@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
-using SampleClassLibrary;
 
 /// <summary>
 /// Hosts the shown 3D entity under Pivot and tracks the idle and rotation states that decide when

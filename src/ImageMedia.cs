@@ -66,7 +66,7 @@ public class ImageMedia : MediaData
             {
                 // The texture is reloaded only long enough to write the PNG, then released with
                 // OnHidden.
-                P31RestKit.AsyncTask<AssetBundle, DownloadTaskArgs>.OnFinishedCallback onPictureReloaded = (bundle, args) =>
+                AsyncTask<AssetBundle, DownloadTaskArgs>.OnFinishedCallback onPictureReloaded = (bundle, args) =>
                     {
                         OnTextureReloadedNoUnload(bundle, args);
                         WriteLocalFile();
@@ -103,7 +103,7 @@ public class ImageMedia : MediaData
 	/// Only media marked KeepUnloadedUnlessShown reload here; others stay loaded after the first
 	/// cache request.
 	/// </summary>
-	private void ReloadTexture(P31RestKit.AsyncTask<AssetBundle, DownloadTaskArgs>.OnFinishedCallback onFinishedCallback)
+	private void ReloadTexture(AsyncTask<AssetBundle, DownloadTaskArgs>.OnFinishedCallback onFinishedCallback)
 	{
 		if(_keepUnloadedUnlessShown)
 		{

@@ -96,7 +96,9 @@ public class MediaTileView : TileButtonView<MediaComponent>
 
         // The media type name is lower-cased, so a Video type yields "Check out this video about
         // the ...".
-        string subject = string.Format(message, _data.Media.Type.ToString().ToLower(), FormViewer3D.Instance.ShownEntity.Title);
+        // On the catalog select screen no product is shown, so the tile's own title is used.
+        EntityObject3D shownEntity = FormViewer3D.Instance.ShownEntity;
+        string subject = string.Format(message, _data.Media.Type.ToString().ToLower(), shownEntity != null ? shownEntity.Title : _data.GetTitle());
         var extension = System.IO.Path.GetExtension(localFilePath);
         // The attachment takes the media's display name plus the local file's extension, for
         // example "Brochure" and ".pdf" give "Brochure.pdf".

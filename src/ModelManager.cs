@@ -391,7 +391,7 @@ public class ModelManager : DownloadManager
                 }
                 else
                 {
-                    prefab = (GameObject)bundle.GetMainAsset();
+                    prefab = (GameObject)AssetBundleHelper.GetMainAsset(bundle);
                 }
 
                 SetupModelInScene(modelData, url, prefab);

@@ -69,8 +69,7 @@ public class ObderexHorizontalSnap : MonoBehaviour, IEventSystemHandler, IBeginD
             iTween.MoveTo(_screensContainer.gameObject,
                 iTween.Hash("name", "scrollsnap", "position", _lerpTarget, "speed", speed, "islocal", true));
 
-            // The callback gets _currentScreen, which NextScreen and PreviousScreen never change,
-            // so after those calls it reports the last stored index.
+            // The callback gets _currentScreen, the page this lerp goes to.
             if (_callback != null) {
                 _callback.Invoke(_currentScreen);
             }
@@ -158,7 +157,8 @@ public class ObderexHorizontalSnap : MonoBehaviour, IEventSystemHandler, IBeginD
     public void NextScreen() {
         if (GetCurrentScreen() < _pages - 1) {
             this._isLerping = true;
-            this._lerpTarget = _positions[GetCurrentScreen() + 1];
+            _currentScreen = GetCurrentScreen() + 1;
+            this._lerpTarget = _positions[_currentScreen];
         }
     }
 
@@ -168,7 +168,8 @@ public class ObderexHorizontalSnap : MonoBehaviour, IEventSystemHandler, IBeginD
     public void PreviousScreen() {
         if (GetCurrentScreen() > 0) {
             this._isLerping = true;
-            this._lerpTarget = this._positions[GetCurrentScreen() - 1];
+            _currentScreen = GetCurrentScreen() - 1;
+            this._lerpTarget = this._positions[_currentScreen];
         }
     }
 

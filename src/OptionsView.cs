@@ -4,6 +4,12 @@ using UnityEngine;
 public class OptionsView : ToggleMenuView
 {
     public GameObject GetAllCatalogs;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        EventManager.Instance.RegisterForEvents(this);
+    }
     
     /// <summary>
     /// The menu options are refreshed on every open or close so "get all catalogs" follows the

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using JetBrains.Annotations;
 
 [Serializable]
@@ -37,9 +38,10 @@ public class SavedCustomization
     SavedMenuItems = new Dictionary<long, SavedMenuItem>();
     foreach (var menu in _product.CustomizerMenus)
     {
-      // Stores the menu's SelectedIndex in a field named as an id, one entry per menu Id; a
-      // repeated Id keeps the last value.
-      SavedMenuItems[menu.Id] = new SavedMenuItem(menu.SelectedIndex);
+      // Stores the Id of the option at the menu's SelectedIndex (options counted across its groups
+      // in order), which CustomizerMenuView.ActivateMenuItem matches; a repeated menu Id keeps the
+      // last value.
+      SavedMenuItems[menu.Id] = new SavedMenuItem(menu.MenuGroups.SelectMany(group => group.MenuOptions).ElementAtOrDefault(menu.SelectedIndex)?.Id ?? 0);
     }
   }
 }

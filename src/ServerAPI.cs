@@ -90,6 +90,7 @@ public class ServerAPI : MonoBase
     private void Awake()
     {
         _instance = this;
+        EventManager.Instance.RegisterForEvents(this);
         SetupUrls();
     }
 

@@ -5,6 +5,15 @@ using System.Collections.Generic;
 /// </summary>
 public class ServerErrorMessages
 {
+    public const int NotAuthorizedErrorCode = 401;
+    public const int ForbiddenErrorCode = 403;
+    public const int ServerErrorCode = 500;
+    public const int BadServerErrorCode = 502;
+    /// <summary>
+    /// Code of the app's own errors, whose text is the error's custom message.
+    /// </summary>
+    public const int NoDataErrorCode = 999;
+
     public Dictionary<int, ServerErrorData> Errors = new Dictionary<int, ServerErrorData>();
 
     public static ServerErrorData DefaultError      = new ServerErrorData(-1, "Failed to connect to Melvario.", "Contact Support", "https://support.viewer-service.example");

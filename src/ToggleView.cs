@@ -46,7 +46,7 @@ public class ToggleView : ButtonView
             iconSprite = icon.GetSprite();
         }
 
-        Initialize(iconSprite, label);
+        Initialize(iconSprite, label, null);
         _onToggleCallback = onToggleCallback;
         
         if (iconSprite == null)
