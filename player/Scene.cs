@@ -2,7 +2,6 @@
 // fields a Unity scene would set and wires every button and toggle to the Gui* handler the app
 // declares for it. Missing art is a blank placeholder sprite. No app logic lives here.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -61,7 +60,7 @@ public static class Scene
             c.CustomizerMenuViewPrefab = CustomizerMenuPrefab();
             foreach (MenuOption.eType type in new[] { MenuOption.eType.TEXT, MenuOption.eType.COLOR, MenuOption.eType.IMAGE })
             {
-                c.MenuOptionPrefabs.Add(new CustomizerManager.MenuOptionMapper { MenuOptionType = type, Prefab = MenuOptionPrefab("Option" + type) });
+                c.MenuOptionPrefabs.Add(new CustomizerManager.MenuOptionMapper { MenuOptionType = type, Prefab = MenuOptionPrefab(OptionName(type)) });
             }
         });
 
@@ -177,7 +176,7 @@ public static class Scene
         GameObject side = Child("SideMenu", go.transform);
         form.SideMenuRoot = side;
         ButtonWith("HideMenu", side.transform, "Close", form.GuiHideMenu);
-        ScrollRect scroll = Scroller("Products", side.transform, new Vector2(400, Screen.height - 200), vertical: true, out RectTransform content);
+        ScrollRect scroll = Scroller("List", side.transform, new Vector2(400, Screen.height - 200), vertical: true, out RectTransform content);
         var group = scroll.gameObject.AddComponent<ButtonGroupView>();
         group.GroupParent = content;
         group.ToggleGroup = content.gameObject.AddComponent<ToggleGroup>();
@@ -332,7 +331,7 @@ public static class Scene
         items.AddComponent<VerticalLayoutGroup>();
         slideForm.ButtonGroupView = items.AddComponent<ButtonGroupView>();
         ButtonWith("Close", slideForm.Anchor, "Close", slideForm.GuiClosePopup);
-        GameObject item = Prefab("Item");
+        GameObject item = Prefab("MenuItem");
         var itemView = item.AddComponent<ButtonView>();
         item.AddComponent<Button>().onClick.AddListener(itemView.GuiOnClicked);
         itemView.Image = ImageChild("Icon", item.transform);
@@ -514,6 +513,11 @@ public static class Scene
         return go;
     }
 
+    private static string OptionName(MenuOption.eType type)
+    {
+        return char.ToUpper(type.ToString()[0]) + type.ToString().Substring(1).ToLower() + "Option";
+    }
+
     private static GameObject CustomizerMenuPrefab()
     {
         GameObject go = Prefab("CustomizerMenu");
@@ -662,8 +666,13 @@ public static class Scene
         GameObject go = Child(name, parent);
         go.GetComponent<RectTransform>().sizeDelta = size;
         go.AddComponent<Image>();
-        GameObject contentObject = Child("Content", go.transform);
+        // As Unity's default scroll view: a stretched Viewport with its pivot at the top left, and
+        // the Content in it with the same pivot, so the content's position counts from that corner.
+        RectTransform viewport = Stretched("Viewport", go.transform).GetComponent<RectTransform>();
+        viewport.pivot = new Vector2(0, 1);
+        GameObject contentObject = Child("Content", viewport);
         content = contentObject.GetComponent<RectTransform>();
+        content.anchorMin = content.anchorMax = content.pivot = new Vector2(0, 1);
         content.sizeDelta = size;
         if (vertical)
         {
@@ -673,9 +682,18 @@ public static class Scene
         {
             contentObject.AddComponent<HorizontalLayoutGroup>();
         }
-        contentObject.AddComponent<ContentSizeFitter>();
+        ContentSizeFitter fitter = contentObject.AddComponent<ContentSizeFitter>();
+        if (vertical)
+        {
+            fitter.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+        }
+        else
+        {
+            fitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+        }
         ScrollRect scroll = go.AddComponent<ScrollRect>();
         scroll.content = content;
+        scroll.viewport = viewport;
         scroll.vertical = vertical;
         scroll.horizontal = !vertical;
         if (vertical)

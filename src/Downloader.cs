@@ -54,7 +54,7 @@ public static class Downloader
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadVideoTask>(IEDownloadVideo(www, downloadTask), downloadTask);
+		var coroutine = new CoroutineWWW<DownloadVideoTask>(IEDownloadVideo(www, downloadTask), downloadTask, false);
 		// OnError calls the finished handler, which the coroutine uses to report a forced stop
 		// such as a timeout.
 		coroutine.OnError += OnDownloadVideoFinished;
@@ -69,7 +69,7 @@ public static class Downloader
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadBytesTask>(IEDownloadBytes(www, downloadTask), downloadTask);
+		var coroutine = new CoroutineWWW<DownloadBytesTask>(IEDownloadBytes(www, downloadTask), downloadTask, false);
 		coroutine.OnError += OnDownloadBytesFinished;
 		HandleDownloadRequest(downloadTask, coroutine);
 	}
@@ -82,7 +82,7 @@ public static class Downloader
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadTextureTask>(IEDownloadImage(www, downloadTask), downloadTask);
+		var coroutine = new CoroutineWWW<DownloadTextureTask>(IEDownloadImage(www, downloadTask), downloadTask, false);
 		coroutine.OnError += OnDownloadImageFinished;
 		HandleDownloadRequest(downloadTask, coroutine);
 	}
@@ -95,7 +95,7 @@ public static class Downloader
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadAssetBundleTask>(IEDownloadAssetBundle(www, downloadTask), downloadTask);
+		var coroutine = new CoroutineWWW<DownloadAssetBundleTask>(IEDownloadAssetBundle(www, downloadTask), downloadTask, false);
 		coroutine.OnError += OnDownloadAssetBundleFinished;
 		HandleDownloadRequest(downloadTask, coroutine);
 	}

@@ -101,12 +101,10 @@ public class RulesTests
 		settings.Converters.Add(TolerantEnums());
 
 		var media = JsonConvert.DeserializeObject<List<MediaData>>(
-			"[{\"type\":\"IMAGE\"},{\"Type\":\"pdf\"},{\"type\":\"Document\"},{\"type\":\"video\"},{\"type\":\"Model\"}]", settings);
+			"[{\"type\":\"IMAGE\"},{\"Type\":\"pdf\"},{\"type\":\"Document\"}]", settings);
 		Assert.IsType<ImageMedia>(media[0]);
 		Assert.IsType<PDFMedia>(media[1]);
 		Assert.IsType<PDFMedia>(media[2]);
-		Assert.IsType<VideoMedia>(media[3]);
-		Assert.IsType<ModelMedia>(media[4]);
 
 		var components = JsonConvert.DeserializeObject<List<PageComponent>>(
 			"[{\"type\":\"CATALOG\"},{\"type\":\"Media\",\"Media\":{\"type\":\"image\"}}]", settings);

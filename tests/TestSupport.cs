@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
@@ -22,8 +23,10 @@ public static class TestSupport
 {
 	private static IDisposable _server;
 	private static bool _serverTried;
+	private static string _serverData;
 	private static string _dataPath;
 	private static List<KeyValuePair<FieldInfo, object>> _initialStatics;
+	private static List<object[]> _initialItems = new List<object[]>();
 
 	public static void FreshEngine()
 	{
@@ -31,38 +34,82 @@ public static class TestSupport
 		// http_proxy does for the player.
 		HttpClient.DefaultProxy = new WebProxy("http://localhost:8090");
 
-		if (_dataPath != null && Directory.Exists(_dataPath))
+		if (_dataPath == null)
 		{
-			Directory.Delete(_dataPath, true);
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => DeleteDataPath();
 		}
+		DeleteDataPath();
 		_dataPath = Path.Combine(Path.GetTempPath(), "app-tests-" + Guid.NewGuid().ToString("N"));
 		Engine.DataPath = _dataPath;
 		Engine.Reset();
 		ResetStatics(typeof(FormLogin).Assembly);
 	}
 
-	public static void StartScene()
+	/// <summary>
+	/// serverData: a data folder for the backend stand-in instead of its own (the backend is then
+	/// restarted on it, and on its own data again by the next call without one).
+	/// </summary>
+	public static void StartScene(string serverData = null)
 	{
 		FreshEngine();
-		StartServer();
+		StartServer(serverData);
 		Scene.Build();
 		HeadlessPlayer.Settle();
 	}
 
-	public static void StartServer()
+	/// <summary>
+	/// The app quits and starts again on the same device: PlayerPrefs (saved on quit, as Unity
+	/// does) and files stay.
+	/// </summary>
+	public static void RestartApp()
 	{
-		if (_serverTried)
+		UnityEngine.PlayerPrefs.Save();
+		Engine.Reset();
+		ResetStatics(typeof(FormLogin).Assembly);
+		Scene.Build();
+		HeadlessPlayer.Settle();
+	}
+
+	public static void StartServer(string serverData = null)
+	{
+		if (_serverTried && serverData == _serverData)
 		{
 			return;
 		}
 		_serverTried = true;
+		_serverData = serverData;
 		try
 		{
-			_server = Backend.Start(8090);
+			RestartServer();
 		}
-		catch (System.Net.Sockets.SocketException)
+		catch (InvalidOperationException) when (serverData == null)
 		{
-			// The port is taken: a backend stand-in started by hand already serves it.
+			// A backend stand-in started by hand already serves the port with its own data.
+		}
+	}
+
+	/// <summary>
+	/// Restarts the backend stand-in the tests started: the session tokens it issued are forgotten.
+	/// </summary>
+	public static void RestartServer()
+	{
+		_server?.Dispose();
+		_server = null;
+		try
+		{
+			_server = Backend.Start(8090, _serverData);
+		}
+		catch (System.Net.Sockets.SocketException e)
+		{
+			throw new InvalidOperationException("Port 8090 is taken, e.g. by a backend stand-in started by hand; this test needs the tests' own.", e);
+		}
+	}
+
+	private static void DeleteDataPath()
+	{
+		if (_dataPath != null && Directory.Exists(_dataPath))
+		{
+			Directory.Delete(_dataPath, true);
 		}
 	}
 
@@ -88,19 +135,37 @@ public static class TestSupport
 				{
 					if (!field.IsLiteral && !field.IsInitOnly)
 					{
-						_initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, field.GetValue(null)));
+						object value = field.GetValue(null);
+						_initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, value));
+						// What a static constructor put in a collection (ShaderMapping's table) is
+						// part of the initial state too.
+						_initialItems.Add(value is IDictionary table ? table.Keys.Cast<object>().Select(key => (object)new DictionaryEntry(key, table[key])).ToArray()
+							: value is IEnumerable items && !(value is string) ? items.Cast<object>().ToArray() : null);
 					}
 				}
 			}
 			return;
 		}
 
-		foreach (KeyValuePair<FieldInfo, object> initial in _initialStatics)
+		for (int i = 0; i < _initialStatics.Count; i++)
 		{
+			KeyValuePair<FieldInfo, object> initial = _initialStatics[i];
 			initial.Key.SetValue(null, initial.Value);
-			if (initial.Value is IEnumerable && !(initial.Value is string))
+			MethodInfo clear = initial.Value is IEnumerable && !(initial.Value is string) ? initial.Value.GetType().GetMethod("Clear", Type.EmptyTypes) : null;
+			if (clear != null)
 			{
-				initial.Value.GetType().GetMethod("Clear", Type.EmptyTypes)?.Invoke(initial.Value, null);
+				clear.Invoke(initial.Value, null);
+				foreach (object item in _initialItems[i])
+				{
+					if (initial.Value is IDictionary table)
+					{
+						table.Add(((DictionaryEntry)item).Key, ((DictionaryEntry)item).Value);
+					}
+					else
+					{
+						(initial.Value.GetType().GetMethod("Add") ?? initial.Value.GetType().GetMethod("Enqueue")).Invoke(initial.Value, new[] { item });
+					}
+				}
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop: the scene (root objects), the component lifecycle (Awake,
 // OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutines, animations, deferred
-// destruction and game time, driven frame by frame by the headless player or tests.
+// destruction, the UI layout pass after LateUpdate and game time, driven frame by frame by the
+// headless player or tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -100,6 +101,7 @@ namespace UnityEngine.Headless
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null && mb._started && IsRunning(mb)) { Call(mb, "LateUpdate"); }
             }
+            Guard(UnityEngine.UI.LayoutRebuilder.Run, "Layout");
             Coroutines.RunEndOfFrame();
             ProcessDestroys();
             Time.EndFrame();

@@ -50,8 +50,8 @@ namespace UnityEngine.Headless
         }
 
         /// <summary>
-        /// Runs frames until no request has been in flight for 60 frames in a row (one game
-        /// second), or the real-time limit passes.
+        /// Runs frames until no request has been in flight or read for 60 frames in a row (one
+        /// game second), or the real-time limit passes.
         /// </summary>
         public static void Settle(float maxRealSeconds = 30)
         {
@@ -59,8 +59,9 @@ namespace UnityEngine.Headless
             int quietFrames = 0;
             while (quietFrames < QuietFramesToSettle && watch.Elapsed.TotalSeconds < maxRealSeconds)
             {
+                int reads = WWW.Reads;
                 Engine.Frame();
-                quietFrames = Engine.PendingRequests == 0 ? quietFrames + 1 : 0;
+                quietFrames = Engine.PendingRequests == 0 && WWW.Reads == reads ? quietFrames + 1 : 0;
             }
         }
 

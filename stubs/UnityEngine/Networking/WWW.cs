@@ -146,9 +146,15 @@ namespace UnityEngine
             get { return _isDone ? _responseHeaders : NewHeaderDictionary(); }
         }
 
+        /// <summary>
+        /// How often a finished response was read: the app may read its downloads some frames
+        /// after they finish, and the headless player waits for that too.
+        /// </summary>
+        internal static int Reads;
+
         public byte[] bytes
         {
-            get { return _isDone ? _bytes : new byte[0]; }
+            get { return _isDone ? Read(_bytes) : new byte[0]; }
         }
 
         public int size
@@ -168,7 +174,7 @@ namespace UnityEngine
                 {
                     _text = Decode(_bytes, _charset);
                 }
-                return _text;
+                return Read(_text);
             }
         }
 
@@ -180,7 +186,7 @@ namespace UnityEngine
             get
             {
                 var result = new Texture2D(2, 2);
-                if (!_isDone || !result.LoadImage(_bytes))
+                if (!_isDone || !result.LoadImage(Read(_bytes)))
                 {
                     result = new Texture2D(8, 8);
                 }
@@ -217,7 +223,7 @@ namespace UnityEngine
                 if (!_assetBundleRead)
                 {
                     _assetBundleRead = true;
-                    _assetBundle = AssetBundle.FromData(_bytes, NameFromUrl(_url));
+                    _assetBundle = AssetBundle.FromData(Read(_bytes), NameFromUrl(_url));
                     if (_assetBundle == null)
                     {
                         Debug.LogError("The AssetBundle '" + _url + "' can't be loaded because it is not a valid AssetBundle.");
@@ -238,6 +244,12 @@ namespace UnityEngine
             {
                 _cancellation.Cancel();
             }
+        }
+
+        private static T Read<T>(T result)
+        {
+            Interlocked.Increment(ref Reads);
+            return result;
         }
 
         private static Dictionary<string, string> NewHeaderDictionary()

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility, Font, TextAnchor,
-// FontStyle and RectOffset. Nothing is drawn; canvases keep their settings as data and the
-// RectTransformUtility conversions do the real geometry (a null camera means an overlay canvas,
-// where screen points and world points coincide).
+// FontStyle and RectOffset. Nothing is drawn; canvases keep their settings as data,
+// ForceUpdateCanvases runs the layout pass, and the RectTransformUtility conversions do the real
+// geometry (a null camera means an overlay canvas, where screen points and world points coincide).
 using System;
 
 namespace UnityEngine
@@ -112,10 +112,11 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
 
         /// <summary>
-        /// Layout is not computed by the stand-in, so there is nothing to bring up to date.
+        /// Runs the layout pass now (it also runs once a frame after LateUpdate).
         /// </summary>
         public static void ForceUpdateCanvases()
         {
+            UnityEngine.UI.LayoutRebuilder.Run();
         }
 
         public bool isRootCanvas
