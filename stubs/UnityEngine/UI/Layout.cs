@@ -502,17 +502,9 @@ namespace UnityEngine.UI
         public override void CalculateLayoutInputHorizontal()
         {
             base.CalculateLayoutInputHorizontal();
-            int count = rectChildren.Count;
-            int minColumns = 1;
-            int preferredColumns = Mathf.CeilToInt(Mathf.Sqrt(count));
-            if (constraint == Constraint.FixedColumnCount)
-            {
-                minColumns = preferredColumns = Mathf.Max(1, constraintCount);
-            }
-            else if (constraint == Constraint.FixedRowCount)
-            {
-                minColumns = preferredColumns = CeilDivide(count, constraintCount);
-            }
+            bool fixedColumns = constraint == Constraint.FixedColumnCount;
+            int minColumns = fixedColumns ? Mathf.Max(1, constraintCount) : 1;
+            int preferredColumns = fixedColumns ? minColumns : Mathf.CeilToInt(Mathf.Sqrt(rectChildren.Count));
             SetLayoutInputForAxis(padding.horizontal + Span(minColumns, 0), padding.horizontal + Span(preferredColumns, 0), -1f, 0);
         }
 
@@ -534,7 +526,7 @@ namespace UnityEngine.UI
 
         private static int CeilDivide(int count, int per)
         {
-            return per <= 0 ? count : (count + per - 1) / per;
+            return (count + per - 1) / per;
         }
 
         private float Span(int cells, int axis)
@@ -543,17 +535,14 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// The constrained column count, or as many columns as fit in the current width.
+        /// The fixed column count, or as many columns as fit in the current width (a fixed row
+        /// count is kept as data and treated as flexible).
         /// </summary>
         private int ColumnCount()
         {
             if (constraint == Constraint.FixedColumnCount)
             {
                 return Mathf.Max(1, constraintCount);
-            }
-            if (constraint == Constraint.FixedRowCount)
-            {
-                return Mathf.Max(1, CeilDivide(rectChildren.Count, constraintCount));
             }
             float step = m_CellSize.x + m_Spacing.x;
             float width = rectTransform.rect.width - padding.horizontal + m_Spacing.x;
