@@ -3,6 +3,7 @@ using System.IO;
 using BackendServer;
 using UnityEngine.Headless;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// The login screen's and the catalog select screen's jobs (shared/JOBS.md 1-6, 15, 16, 18), each
@@ -11,24 +12,6 @@ using Xunit;
 /// </summary>
 public class LoginJobsTests
 {
-	/// <summary>
-	/// Runs a command the user types (a wrong path or a failed command fails the test), then waits
-	/// as the user does while the load screen is up: the app works its download queue a few frames
-	/// per item, longer than the player's settling notices.
-	/// </summary>
-	private static string Do(string command)
-	{
-		string output = HeadlessPlayer.Execute(command);
-		Assert.DoesNotContain("no object", output);
-		Assert.DoesNotContain("ambiguous path", output);
-		Assert.DoesNotContain("error:", output);
-		for (int i = 0; i < 30 && !HeadlessPlayer.Execute("show FormLoadScreen").StartsWith("no object"); i++)
-		{
-			output += HeadlessPlayer.Execute("wait 1");
-		}
-		return output;
-	}
-
 	private static void LogIn(string email, string password)
 	{
 		Do("type Email " + email);

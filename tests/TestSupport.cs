@@ -21,6 +21,16 @@ using Xunit;
 /// </summary>
 public static class TestSupport
 {
+	/// <summary>Runs a command the user types; a wrong path or a failed command fails the test.</summary>
+	public static string Do(string command)
+	{
+		string output = HeadlessPlayer.Execute(command);
+		Assert.DoesNotContain("no object", output);
+		Assert.DoesNotContain("ambiguous path", output);
+		Assert.DoesNotContain("error:", output);
+		return output;
+	}
+
 	private static IDisposable _server;
 	private static bool _serverTried;
 	private static string _serverData;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine.Headless;
 using Xunit;
+using static TestSupport;
 
 /// <summary>
 /// The viewer's jobs (shared/JOBS.md 7-14, 17, 19), each driven through the scene the player
@@ -10,15 +11,6 @@ using Xunit;
 /// </summary>
 public class ViewerJobsTests
 {
-	/// <summary>Runs a command the user types; a wrong path or a failed command fails the test.</summary>
-	private static string Do(string command)
-	{
-		string output = HeadlessPlayer.Execute(command);
-		Assert.DoesNotContain("no object", output);
-		Assert.DoesNotContain("error:", output);
-		return output;
-	}
-
 	/// <summary>The `show` output from its "3D:" line on: what the 3D view holds.</summary>
 	private static string View3D()
 	{
@@ -40,24 +32,7 @@ public class ViewerJobsTests
 		Do("type Password trail-runner");
 		Do("click Submit");
 		Do("click CatalogTile(Clone)#" + tile);
-		ShowOnceLoaded("MainMenu(Clone)");
-	}
-
-	/// <summary>
-	/// What `show` prints once it holds the text: as a user watching the load screen, waits a
-	/// second at a time (a command settles when no download is running, which can come before
-	/// the app has handled every finished one).
-	/// </summary>
-	private static string ShowOnceLoaded(string text)
-	{
-		string shown = Do("show");
-		for (int second = 0; second < 20 && !shown.Contains(text); second++)
-		{
-			Do("wait 1");
-			shown = Do("show");
-		}
-		Assert.Contains(text, shown);
-		return shown;
+		Assert.Contains("MainMenu(Clone)", Do("show"));
 	}
 
 	[Fact]
