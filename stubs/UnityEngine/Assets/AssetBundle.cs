@@ -29,11 +29,6 @@ namespace UnityEngine
             get { return _isUnloaded ? null : _mainAsset; }
         }
 
-        public bool isStreamedSceneAssetBundle
-        {
-            get { return false; }
-        }
-
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
             return FromData(binary, "bundle");
@@ -42,16 +37,6 @@ namespace UnityEngine
         public static AssetBundle LoadFromMemory(byte[] binary, uint crc)
         {
             return FromData(binary, "bundle");
-        }
-
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (!File.Exists(path))
-            {
-                Debug.LogError("Unable to open archive file: " + path);
-                return null;
-            }
-            return FromData(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path));
         }
 
         /// <summary>

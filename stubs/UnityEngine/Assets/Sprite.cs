@@ -76,11 +76,6 @@ namespace UnityEngine
             get { return _rect; }
         }
 
-        public Rect textureRect
-        {
-            get { return _rect; }
-        }
-
         /// <summary>
         /// In pixels from the rect's bottom-left corner, as in Unity.
         /// </summary>

@@ -30,21 +30,11 @@ namespace UnityEngine
         MirrorOnce
     }
 
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
-    }
-
     public abstract class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public int anisoLevel = 1;
-        public float mipMapBias;
     }
 
     public class Texture2D : Texture
@@ -55,7 +45,6 @@ namespace UnityEngine
         private int _height;
         private Color[] _pixels;
         private TextureFormat _format;
-        private bool _mipChain;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
@@ -64,7 +53,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             _format = format;
-            _mipChain = mipChain;
             Allocate(width, height);
         }
 
@@ -83,16 +71,6 @@ namespace UnityEngine
         public TextureFormat format
         {
             get { return _format; }
-        }
-
-        public int mipmapCount
-        {
-            get { return _mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(_width, _height)), 2)) : 1; }
-        }
-
-        public bool isReadable
-        {
-            get { return true; }
         }
 
         /// <summary>
@@ -187,28 +165,6 @@ namespace UnityEngine
             }
         }
 
-        public Color32[] GetPixels32()
-        {
-            var colors = new Color32[_pixels.Length];
-            for (int i = 0; i < _pixels.Length; i++)
-            {
-                colors[i] = _pixels[i];
-            }
-            return colors;
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length < _pixels.Length)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-            for (int i = 0; i < _pixels.Length; i++)
-            {
-                _pixels[i] = colors[i];
-            }
-        }
-
         public void Apply()
         {
         }
@@ -230,7 +186,6 @@ namespace UnityEngine
         public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
         {
             _format = format;
-            _mipChain = hasMipMap;
             Allocate(width, height);
             return true;
         }

@@ -24,24 +24,6 @@ namespace UnityEngine
         StopAll = 4
     }
 
-    public enum QueueMode
-    {
-        CompleteOthers = 0,
-        PlayNow = 2
-    }
-
-    public enum AnimationBlendMode
-    {
-        Blend = 0,
-        Additive = 1
-    }
-
-    public enum AnimationCullingType
-    {
-        AlwaysAnimate = 0,
-        BasedOnRenderers = 1
-    }
-
     public sealed class AnimationEvent
     {
         public AnimationEvent()
@@ -97,10 +79,6 @@ namespace UnityEngine
             _events.Sort((a, b) => a.time.CompareTo(b.time));
         }
 
-        public void SampleAnimation(GameObject go, float time)
-        {
-        }
-
         internal override Object CloneAsset()
         {
             AnimationClip copy = new AnimationClip();
@@ -141,7 +119,6 @@ namespace UnityEngine
         public float weight { get; set; }
         public WrapMode wrapMode { get; set; }
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
 
         public bool enabled
         {
@@ -169,16 +146,6 @@ namespace UnityEngine
             set { time = value * length; }
         }
 
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? speed / length : 0f; }
-            set { speed = value * length; }
-        }
-
-        public void AddMixingTransform(Transform mix) { }
-        public void AddMixingTransform(Transform mix, bool recursive) { }
-        public void RemoveMixingTransform(Transform mix) { }
-
         internal WrapMode EffectiveWrapMode
         {
             get
@@ -205,8 +172,6 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
         public Bounds localBounds { get; set; }
 
         public bool isPlaying
@@ -239,12 +204,6 @@ namespace UnityEngine
         }
 
         public int GetClipCount() { return _states.Count; }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState state = this[name];
-            return state == null ? null : state._clip;
-        }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -314,10 +273,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-
         public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
         public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
 
@@ -345,17 +300,6 @@ namespace UnityEngine
             state._enabled = false;
             state._time = 0f;
             state._fresh = false;
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState state in _states) { state.time = 0f; }
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState state = this[name];
-            if (state != null) { state.time = 0f; }
         }
 
         // Poses the object at the states' current times; nothing is drawn, so nothing changes.

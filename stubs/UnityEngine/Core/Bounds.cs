@@ -79,11 +79,6 @@ namespace UnityEngine
             return Vector3.Max(min, Vector3.Min(max, point));
         }
 
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
         public static bool operator ==(Bounds a, Bounds b) { return a._center == b._center && a._extents == b._extents; }
         public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
 

@@ -29,8 +29,6 @@ namespace UnityEngine
         public Vector3 origin { get { return _origin; } set { _origin = value; } }
         public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
 
-        public Vector3 GetPoint(float distance) { return _origin + _direction * distance; }
-
         public override string ToString() { return "Origin: " + _origin + ", Dir: " + _direction; }
     }
 
@@ -60,18 +58,12 @@ namespace UnityEngine
         public Rect rect { get; set; }
         public CameraClearFlags clearFlags { get; set; }
         public Color backgroundColor { get; set; }
-        public Object targetTexture { get; set; }
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public int targetDisplay { get; set; }
 
         public float aspect
         {
             get { return _aspect > 0f ? _aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
             set { _aspect = value; }
         }
-
-        public void ResetAspect() { _aspect = -1f; }
 
         public Rect pixelRect
         {
@@ -88,28 +80,6 @@ namespace UnityEngine
 
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
-
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get
-            {
-                Matrix4x4 flip = Matrix4x4.Scale(new Vector3(1f, 1f, -1f));
-                return flip * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-            }
-        }
-
-        public Matrix4x4 projectionMatrix
-        {
-            get
-            {
-                if (orthographic)
-                {
-                    float w = orthographicSize * aspect;
-                    return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
-                }
-                return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-            }
-        }
 
         public static Camera main
         {
@@ -138,8 +108,6 @@ namespace UnityEngine
                 return result.ToArray();
             }
         }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         // Camera-local space: x right, y up, z forward (distance in front of the camera).
         private Vector3 ToCameraSpace(Vector3 world)
@@ -205,12 +173,5 @@ namespace UnityEngine
             Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             return new Ray(near, near - transform.position);
         }
-
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            return ViewportPointToRay(ScreenToViewportPoint(position));
-        }
-
-        public void Render() { }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Color and Color32: RGBA colours with public fields r, g, b, a (JSON friendly).
 using System;
 using System.Globalization;
-using Newtonsoft.Json;
 
 namespace UnityEngine
 {
@@ -34,18 +33,7 @@ namespace UnityEngine
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-        public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-        [JsonIgnore]
-        public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
-        [JsonIgnore]
-        public float maxColorComponent { get { return Mathf.Max(Mathf.Max(r, g), b); } }
 
         public float this[int index]
         {
@@ -82,45 +70,6 @@ namespace UnityEngine
         public static Color LerpUnclamped(Color a, Color b, float t)
         {
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public static void RGBToHSV(Color rgb, out float h, out float s, out float v)
-        {
-            float max = Mathf.Max(Mathf.Max(rgb.r, rgb.g), rgb.b);
-            float min = Mathf.Min(Mathf.Min(rgb.r, rgb.g), rgb.b);
-            float delta = max - min;
-            v = max;
-            s = max > 0f ? delta / max : 0f;
-            if (delta <= 0f)
-            {
-                h = 0f;
-                return;
-            }
-            if (max == rgb.r) { h = (rgb.g - rgb.b) / delta; }
-            else if (max == rgb.g) { h = 2f + (rgb.b - rgb.r) / delta; }
-            else { h = 4f + (rgb.r - rgb.g) / delta; }
-            h /= 6f;
-            if (h < 0f) { h += 1f; }
-        }
-
-        public static Color HSVToRGB(float h, float s, float v)
-        {
-            if (s <= 0f) { return new Color(v, v, v, 1f); }
-            float hh = Mathf.Repeat(h, 1f) * 6f;
-            int sector = (int)Math.Floor(hh);
-            float f = hh - sector;
-            float p = v * (1f - s);
-            float q = v * (1f - s * f);
-            float t = v * (1f - s * (1f - f));
-            switch (sector % 6)
-            {
-                case 0: return new Color(v, t, p, 1f);
-                case 1: return new Color(q, v, p, 1f);
-                case 2: return new Color(p, v, t, 1f);
-                case 3: return new Color(p, q, v, 1f);
-                case 4: return new Color(t, p, v, 1f);
-                default: return new Color(v, p, q, 1f);
-            }
         }
 
         public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }

@@ -47,7 +47,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf { get { return _activeSelf; } }
 
         public bool activeInHierarchy
@@ -78,11 +77,6 @@ namespace UnityEngine
                     t = t._parent;
                 }
             }
-        }
-
-        internal bool IsLive
-        {
-            get { return !_destroyed && !_transform.root._gameObject._prefab; }
         }
 
         public void SetActive(bool value)
@@ -369,22 +363,6 @@ namespace UnityEngine
                 if (found != null) { return found; }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] found = FindGameObjectsWithTag(tag);
-            return found.Length > 0 ? found[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (Object o in Engine.FindObjects(typeof(Transform), false))
-            {
-                if (((Transform)o).gameObject.tag == tag) { result.Add(((Transform)o).gameObject); }
-            }
-            return result.ToArray();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

@@ -54,8 +54,6 @@ namespace UnityEngine
         }
 
         public int renderQueue { get; private set; }
-        public bool isSupported { get { return true; } }
-        public int maximumLOD { get; set; }
 
         internal bool HasProperty(string propertyName)
         {
@@ -94,21 +92,6 @@ namespace UnityEngine
             }
         }
 
-        public static int PropertyToID(string name)
-        {
-            lock (_propertyIds)
-            {
-                int id;
-                if (!_propertyIds.TryGetValue(name, out id))
-                {
-                    id = _propertyNames.Count;
-                    _propertyNames.Add(name);
-                    _propertyIds[name] = id;
-                }
-                return id;
-            }
-        }
-
         internal static string IdToName(int id)
         {
             lock (_propertyIds)
@@ -118,12 +101,6 @@ namespace UnityEngine
         }
 
         public static void EnableKeyword(string keyword) { _globalKeywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { _globalKeywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return _globalKeywords.Contains(keyword); }
-        public static void WarmupAllShaders() { }
-        public static void SetGlobalColor(string name, Color value) { }
-        public static void SetGlobalFloat(string name, float value) { }
-        public static void SetGlobalTexture(string name, Texture value) { }
     }
 
     public sealed class Material : Object
@@ -170,12 +147,6 @@ namespace UnityEngine
             set { SetTexture("_MainTex", value); }
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
         public Vector2 mainTextureScale
         {
             get { return GetTextureScale("_MainTex"); }
@@ -187,14 +158,6 @@ namespace UnityEngine
             get { return _renderQueue >= 0 ? _renderQueue : _shader != null ? _shader.renderQueue : 2000; }
             set { _renderQueue = value; }
         }
-
-        public string[] shaderKeywords
-        {
-            get { return new List<string>(_keywords).ToArray(); }
-            set { _keywords = new HashSet<string>(value ?? new string[0]); }
-        }
-
-        public int passCount { get { return 1; } }
 
         public bool HasProperty(string propertyName)
         {
@@ -229,8 +192,6 @@ namespace UnityEngine
 
         public float GetFloat(int nameID) { return GetFloat(Shader.IdToName(nameID)); }
 
-        public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-        public void SetInt(int nameID, int value) { SetFloat(nameID, value); }
         public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
         public int GetInt(int nameID) { return (int)GetFloat(nameID); }
 
@@ -274,11 +235,7 @@ namespace UnityEngine
             return _scales.TryGetValue(propertyName, out value) ? value : Vector2.one;
         }
 
-        public string[] GetTexturePropertyNames() { return new List<string>(_textures.Keys).ToArray(); }
-
         public void EnableKeyword(string keyword) { _keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { _keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return _keywords.Contains(keyword); }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {

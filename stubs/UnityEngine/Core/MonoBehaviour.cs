@@ -13,8 +13,6 @@ namespace UnityEngine
         [NoCopy] internal bool _onEnableCalled;
         [NoCopy] internal bool _started;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -68,19 +66,9 @@ namespace UnityEngine
             Coroutines.Stop(this, methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            Coroutines.StopAll(this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Coroutines.Invoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Coroutines.Invoke(this, methodName, time, repeatRate);
         }
 
         public void CancelInvoke()
@@ -101,11 +89,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName)
         {
             return Coroutines.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -31,10 +31,6 @@ namespace UnityEngine
         internal virtual string GetName() { return _name; }
         internal virtual void SetName(string value) { _name = value; }
 
-        internal bool IsAlive { get { return !_destroyed; } }
-
-        public int GetInstanceID() { return _instanceId; }
-
         public override int GetHashCode() { return _instanceId; }
 
         public override bool Equals(object other)
@@ -95,10 +91,6 @@ namespace UnityEngine
         {
             if (ReferenceEquals(obj, null) || obj._destroyed) { return; }
             obj.DestroyNow();
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
         }
 
         public static Object Instantiate(Object original)

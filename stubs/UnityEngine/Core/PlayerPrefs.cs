@@ -70,13 +70,6 @@ namespace UnityEngine
             Data.Strings.Remove(key);
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Remove(key);
-            Data.Ints[key] = value;
-            Save();
-        }
-
         public static void SetFloat(string key, float value)
         {
             Remove(key);

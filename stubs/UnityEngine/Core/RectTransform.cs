@@ -1,5 +1,5 @@
 // Stand-in for Unity's RectTransform: a Transform laid out in its parent's rect by anchors, pivot,
-// sizeDelta and anchoredPosition; rect, offsets and world corners are computed from those.
+// sizeDelta and anchoredPosition; rect, offsets and local corners are computed from those.
 using System;
 
 namespace UnityEngine
@@ -11,14 +11,6 @@ namespace UnityEngine
         internal Vector2 _anchoredPosition;
         internal Vector2 _sizeDelta = new Vector2(100f, 100f);
         internal Vector2 _pivot = new Vector2(0.5f, 0.5f);
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
 
         public enum Axis
         {
@@ -120,16 +112,6 @@ namespace UnityEngine
             fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
         }
 
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            if (fourCornersArray == null || fourCornersArray.Length < 4) { return; }
-            for (int i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-            }
-        }
-
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             int i = (int)axis;
@@ -137,29 +119,6 @@ namespace UnityEngine
             Vector2 delta = _sizeDelta;
             delta[i] = size - span[i];
             _sizeDelta = delta;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchorValue = end ? 1f : 0f;
-            Vector2 min = _anchorMin;
-            Vector2 max = _anchorMax;
-            min[axis] = anchorValue;
-            max[axis] = anchorValue;
-            _anchorMin = min;
-            _anchorMax = max;
-            Vector2 delta = _sizeDelta;
-            delta[axis] = size;
-            _sizeDelta = delta;
-            Vector2 position = _anchoredPosition;
-            position[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
-            _anchoredPosition = position;
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
         }
     }
 }

@@ -20,23 +20,7 @@ namespace UnityEngine
         public int[] triangles { get; set; }
         public Vector2[] uv { get; set; }
         public Vector3[] normals { get; set; }
-        public int vertexCount { get { return vertices.Length; } }
-        public int subMeshCount { get; set; } = 1;
-        public bool isReadable { get { return true; } }
 
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0)
-            {
-                bounds = new Bounds();
-                return;
-            }
-            Bounds b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) { b.Encapsulate(v); }
-            bounds = b;
-        }
-
-        public void RecalculateNormals() { }
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
 
         internal static Mesh Primitive(PrimitiveType type)
@@ -106,11 +90,6 @@ namespace UnityEngine
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public bool isVisible { get { return _enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; }
-        public bool receiveShadows { get; set; }
-        public int lightmapIndex { get; set; }
 
         public Material sharedMaterial
         {
@@ -201,10 +180,7 @@ namespace UnityEngine
     public sealed class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        public Transform rootBone { get; set; }
-        public Transform[] bones { get; set; }
         public Bounds localBounds { get; set; }
-        public bool updateWhenOffscreen { get; set; }
 
         internal override Bounds LocalBounds
         {
@@ -215,7 +191,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
 
         public Bounds bounds
         {
@@ -236,13 +211,11 @@ namespace UnityEngine
     public sealed class SphereCollider : Collider
     {
         public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
     }
 
     public sealed class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
     }
 

@@ -10,19 +10,11 @@ namespace UnityEngine
         private static readonly Stopwatch _frameWatch = new Stopwatch();
         private static int _frameCount;
         private static double _time;
-        private static double _unscaledTime;
 
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return _frameCount; } }
         public static float time { get { return (float)_time; } }
-        public static float timeSinceLevelLoad { get { return (float)_time; } }
-        public static float unscaledTime { get { return (float)_unscaledTime; } }
         public static float deltaTime { get { return Engine.FrameDeltaTime * timeScale; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameDeltaTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)_time; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float realtimeSinceStartup { get { return (float)_realTime.Elapsed.TotalSeconds; } }
 
         internal static double RealFrameSeconds { get { return _frameWatch.Elapsed.TotalSeconds; } }
@@ -32,7 +24,6 @@ namespace UnityEngine
             _frameWatch.Restart();
             _frameCount++;
             _time += (double)Engine.FrameDeltaTime * timeScale;
-            _unscaledTime += Engine.FrameDeltaTime;
         }
 
         internal static void EndFrame()
@@ -43,7 +34,6 @@ namespace UnityEngine
         {
             _frameCount = 0;
             _time = 0;
-            _unscaledTime = 0;
             timeScale = 1f;
         }
     }

@@ -58,11 +58,6 @@ namespace UnityEngine.Headless
             return go;
         }
 
-        public static bool IsPrefab(GameObject go)
-        {
-            return go != null && go.transform.root._gameObject._prefab;
-        }
-
         public static void Frame()
         {
             Time.BeginFrame();
@@ -209,11 +204,6 @@ namespace UnityEngine.Headless
         internal static void RemoveRoot(GameObject go)
         {
             _roots.Remove(go);
-        }
-
-        internal static int RootIndex(GameObject go)
-        {
-            return _roots.IndexOf(go);
         }
 
         internal static void Register(Component c)

@@ -20,10 +20,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool compressionEnabled { get; set; }
-
-        public static int expirationDelay { get; set; } = 150 * 24 * 60 * 60;
-
         public static long maximumAvailableDiskSpace { get; set; } = 4L * 1024 * 1024 * 1024;
 
         public static string CachePath
@@ -46,11 +42,6 @@ namespace UnityEngine
                 }
                 return total;
             }
-        }
-
-        public static long spaceFree
-        {
-            get { return Math.Max(0, maximumAvailableDiskSpace - spaceOccupied); }
         }
 
         public static bool IsVersionCached(string url, int version)
@@ -76,11 +67,6 @@ namespace UnityEngine
                 Debug.LogWarning("Caching.CleanCache failed: " + exception.Message);
                 return false;
             }
-        }
-
-        public static bool ClearCache()
-        {
-            return CleanCache();
         }
 
         /// <summary>

@@ -84,16 +84,6 @@ namespace UnityEngine
             return new WWW(url, version);
         }
 
-        public static string EscapeURL(string s)
-        {
-            return System.Web.HttpUtility.UrlEncode(s ?? string.Empty);
-        }
-
-        public static string UnEscapeURL(string s)
-        {
-            return System.Web.HttpUtility.UrlDecode(s ?? string.Empty);
-        }
-
         public string url
         {
             get { return _url; }
@@ -124,11 +114,6 @@ namespace UnityEngine
                 }
                 return Mathf.Clamp01((float)Interlocked.Read(ref _bytesDownloaded) / total);
             }
-        }
-
-        public float uploadProgress
-        {
-            get { return _isDone ? 1f : 0f; }
         }
 
         public int bytesDownloaded
@@ -192,19 +177,6 @@ namespace UnityEngine
                 }
                 result.name = NameFromUrl(_url);
                 return result;
-            }
-        }
-
-        public Texture2D textureNonReadable
-        {
-            get { return texture; }
-        }
-
-        public void LoadImageIntoTexture(Texture2D texture)
-        {
-            if (_isDone)
-            {
-                texture.LoadImage(_bytes);
             }
         }
 

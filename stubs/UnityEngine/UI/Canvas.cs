@@ -1,5 +1,5 @@
-// Stand-in for Unity's Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility, Font, TextAnchor,
-// FontStyle and RectOffset. Nothing is drawn; canvases keep their settings as data,
+// Stand-in for Unity's Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility, Font, TextAnchor
+// and RectOffset. Nothing is drawn; canvases keep their settings as data,
 // ForceUpdateCanvases runs the layout pass, and the RectTransformUtility conversions do the real
 // geometry (a null camera means an overlay canvas, where screen points and world points coincide).
 using System;
@@ -26,23 +26,9 @@ namespace UnityEngine
         LowerRight
     }
 
-    public enum FontStyle
-    {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
-    }
-
     public enum HorizontalWrapMode
     {
         Wrap,
-        Overflow
-    }
-
-    public enum VerticalWrapMode
-    {
-        Truncate,
         Overflow
     }
 
@@ -58,7 +44,6 @@ namespace UnityEngine
         }
 
         public int fontSize { get; set; }
-        public bool dynamic { get { return true; } }
     }
 
     [Serializable]
@@ -101,15 +86,7 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera;
-        public float scaleFactor = 1f;
         public float referencePixelsPerUnit = 100f;
-        public float planeDistance = 100f;
-        public bool pixelPerfect;
-        public bool overrideSorting;
-        public int sortingOrder;
-        public int sortingLayerID;
-        public string sortingLayerName = "Default";
 
         /// <summary>
         /// Runs the layout pass now (it also runs once a frame after LateUpdate).
@@ -117,34 +94,6 @@ namespace UnityEngine
         public static void ForceUpdateCanvases()
         {
             UnityEngine.UI.LayoutRebuilder.Run();
-        }
-
-        public bool isRootCanvas
-        {
-            get
-            {
-                Transform parent = transform.parent;
-                return parent == null || parent.GetComponentInParent<Canvas>() == null;
-            }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                Transform current = transform.parent;
-                while (current != null)
-                {
-                    Canvas canvas = current.GetComponent<Canvas>();
-                    if (canvas != null)
-                    {
-                        root = canvas;
-                    }
-                    current = current.parent;
-                }
-                return root;
-            }
         }
 
         public Rect pixelRect
@@ -157,15 +106,12 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
     }
 
     public sealed class CanvasRenderer : Component
     {
         private Color _color = Color.white;
-
-        public bool cull { get; set; }
 
         public void SetColor(Color color)
         {
@@ -180,11 +126,6 @@ namespace UnityEngine
         public void SetAlpha(float alpha)
         {
             _color.a = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return _color.a;
         }
     }
 

@@ -99,11 +99,6 @@ namespace UnityEngine.EventSystems
         {
             return isActiveAndEnabled;
         }
-
-        public bool IsDestroyed()
-        {
-            return this == null;
-        }
     }
 
     public class EventSystem : UIBehaviour
@@ -116,9 +111,6 @@ namespace UnityEngine.EventSystems
             get { return _current != null ? _current : null; }
             set { _current = value; }
         }
-
-        public int pixelDragThreshold = 10;
-        public bool sendNavigationEvents = true;
 
         public GameObject currentSelectedGameObject
         {
@@ -164,43 +156,15 @@ namespace UnityEngine.EventSystems
             }
             alreadySelecting = false;
         }
-
-        /// <summary>
-        /// There is no real pointer; the headless player delivers its events directly.
-        /// </summary>
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return false;
-        }
     }
 
     public class BaseEventData
     {
-        private readonly EventSystem _eventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            _eventSystem = eventSystem;
         }
 
         public bool used { get; private set; }
-
-        public GameObject selectedObject
-        {
-            get { return _eventSystem != null ? _eventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (_eventSystem != null)
-                {
-                    _eventSystem.SetSelectedGameObject(value, this);
-                }
-            }
-        }
 
         public void Use()
         {
@@ -213,20 +177,6 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-        public float distance;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
-
-        public bool isValid
-        {
-            get { return gameObject != null; }
-        }
-    }
-
     public class PointerEventData : BaseEventData
     {
         public enum InputButton
@@ -234,14 +184,6 @@ namespace UnityEngine.EventSystems
             Left = 0,
             Right = 1,
             Middle = 2
-        }
-
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -257,26 +199,12 @@ namespace UnityEngine.EventSystems
         public Vector2 scrollDelta { get; set; }
         public InputButton button { get; set; }
         public int clickCount { get; set; }
-        public float clickTime { get; set; }
         public bool dragging { get; set; }
         public bool eligibleForClick { get; set; }
-        public bool useDragThreshold { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-
-        public bool IsPointerMoving()
-        {
-            return delta.sqrMagnitude > 0f;
-        }
-
-        public bool IsScrolling()
-        {
-            return scrollDelta.sqrMagnitude > 0f;
-        }
 
         public override string ToString()
         {

@@ -55,11 +55,6 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual Material materialForRendering
-        {
-            get { return material; }
-        }
-
         public virtual Texture mainTexture
         {
             get { return null; }
@@ -118,26 +113,6 @@ namespace UnityEngine.UI
             canvasRenderer.SetAlpha(alpha);
         }
 
-        public virtual void SetNativeSize()
-        {
-        }
-
-        public virtual void SetAllDirty()
-        {
-        }
-
-        public virtual void SetLayoutDirty()
-        {
-        }
-
-        public virtual void SetVerticesDirty()
-        {
-        }
-
-        public virtual void SetMaterialDirty()
-        {
-        }
-
         public virtual bool Raycast(Vector2 sp, Camera eventCamera)
         {
             return isActiveAndEnabled && raycastTarget;
@@ -146,15 +121,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
-
-        public virtual void RecalculateMasking()
-        {
-        }
-
-        public virtual void RecalculateClipping()
-        {
-        }
     }
 
     public class Text : MaskableGraphic, ILayoutElement
@@ -164,16 +130,10 @@ namespace UnityEngine.UI
 
         public Font font;
         public int fontSize = 14;
-        public FontStyle fontStyle = FontStyle.Normal;
         public TextAnchor alignment = TextAnchor.UpperLeft;
         public bool supportRichText = true;
-        public bool resizeTextForBestFit;
-        public int resizeTextMinSize = 10;
-        public int resizeTextMaxSize = 40;
         public float lineSpacing = 1f;
-        public bool alignByGeometry;
         public HorizontalWrapMode horizontalOverflow = HorizontalWrapMode.Wrap;
-        public VerticalWrapMode verticalOverflow = VerticalWrapMode.Truncate;
 
         public virtual string text
         {
@@ -291,28 +251,12 @@ namespace UnityEngine.UI
             Filled
         }
 
-        public enum FillMethod
-        {
-            Horizontal,
-            Vertical,
-            Radial90,
-            Radial180,
-            Radial360
-        }
-
         [SerializeField]
         private Sprite m_Sprite;
         [NonSerialized]
         private Sprite m_OverrideSprite;
-        [SerializeField]
-        private float m_FillAmount = 1f;
 
         public Type type = Type.Simple;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        public bool fillCenter = true;
-        public bool fillClockwise = true;
-        public int fillOrigin;
-        public bool preserveAspect;
 
         public Sprite sprite
         {
@@ -324,17 +268,6 @@ namespace UnityEngine.UI
         {
             get { return m_OverrideSprite != null ? m_OverrideSprite : sprite; }
             set { m_OverrideSprite = value; }
-        }
-
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool hasBorder
-        {
-            get { return false; }
         }
 
         public override Texture mainTexture
@@ -351,21 +284,6 @@ namespace UnityEngine.UI
                 float referencePixelsPerUnit = parentCanvas != null ? parentCanvas.referencePixelsPerUnit : 100f;
                 return spritePixelsPerUnit / referencePixelsPerUnit;
             }
-        }
-
-        /// <summary>
-        /// Sizes the rectangle to the sprite's pixel size.
-        /// </summary>
-        public override void SetNativeSize()
-        {
-            Sprite shown = overrideSprite;
-            if (shown == null || rectTransform == null)
-            {
-                return;
-            }
-            float scale = pixelsPerUnit;
-            rectTransform.anchorMax = rectTransform.anchorMin;
-            rectTransform.sizeDelta = new Vector2(shown.rect.width / scale, shown.rect.height / scale);
         }
 
         public virtual void CalculateLayoutInputHorizontal()
@@ -428,16 +346,6 @@ namespace UnityEngine.UI
         public override Texture mainTexture
         {
             get { return m_Texture; }
-        }
-
-        public override void SetNativeSize()
-        {
-            if (m_Texture == null || rectTransform == null)
-            {
-                return;
-            }
-            rectTransform.anchorMax = rectTransform.anchorMin;
-            rectTransform.sizeDelta = new Vector2(m_Texture.width * uvRect.width, m_Texture.height * uvRect.height);
         }
     }
 }

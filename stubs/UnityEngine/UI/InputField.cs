@@ -5,24 +5,6 @@ using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine
-{
-    public enum TouchScreenKeyboardType
-    {
-        Default,
-        ASCIICapable,
-        NumbersAndPunctuation,
-        URL,
-        NumberPad,
-        PhonePad,
-        NamePhonePad,
-        EmailAddress,
-        NintendoNetworkAccount,
-        Social,
-        Search
-    }
-}
-
 namespace UnityEngine.UI
 {
     public class InputField : Selectable, IPointerClickHandler
@@ -46,16 +28,6 @@ namespace UnityEngine.UI
             Standard,
             AutoCorrect,
             Password
-        }
-
-        public enum CharacterValidation
-        {
-            None,
-            Integer,
-            Decimal,
-            Alphanumeric,
-            Name,
-            EmailAddress
         }
 
         public enum LineType
@@ -88,12 +60,8 @@ namespace UnityEngine.UI
 
         public ContentType contentType = ContentType.Standard;
         public InputType inputType = InputType.Standard;
-        public CharacterValidation characterValidation = CharacterValidation.None;
         public LineType lineType = LineType.SingleLine;
-        public TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default;
         public int characterLimit;
-        public bool readOnly;
-        public bool shouldHideMobileInput;
         public char asteriskChar = '*';
         public int caretPosition;
         public int selectionAnchorPosition;
@@ -145,11 +113,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string value)
-        {
-            SetText(value, false);
         }
 
         private void SetText(string value, bool sendCallback)
@@ -233,29 +196,6 @@ namespace UnityEngine.UI
             }
             _isFocused = false;
             m_OnEndEdit.Invoke(m_Text);
-        }
-
-        public void MoveTextEnd(bool shift)
-        {
-            caretPosition = selectionFocusPosition = m_Text.Length;
-            if (!shift)
-            {
-                selectionAnchorPosition = caretPosition;
-            }
-        }
-
-        public void MoveTextStart(bool shift)
-        {
-            caretPosition = selectionFocusPosition = 0;
-            if (!shift)
-            {
-                selectionAnchorPosition = 0;
-            }
-        }
-
-        public void ForceLabelUpdate()
-        {
-            UpdateLabel();
         }
 
         public override void OnSelect(BaseEventData eventData)

@@ -307,18 +307,6 @@ namespace UnityEngine.UI
             set { m_ChildForceExpandHeight = value; }
         }
 
-        public bool childControlWidth
-        {
-            get { return m_ChildControlWidth; }
-            set { m_ChildControlWidth = value; }
-        }
-
-        public bool childControlHeight
-        {
-            get { return m_ChildControlHeight; }
-            set { m_ChildControlHeight = value; }
-        }
-
         public override void CalculateLayoutInputHorizontal()
         {
             base.CalculateLayoutInputHorizontal();
@@ -646,48 +634,17 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode
-        {
-            ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
-        }
-
-        public enum ScreenMatchMode
-        {
-            MatchWidthOrHeight,
-            Expand,
-            Shrink
-        }
-
-        public ScaleMode uiScaleMode = ScaleMode.ConstantPixelSize;
-        public float scaleFactor = 1f;
         public float referencePixelsPerUnit = 100f;
-        public Vector2 referenceResolution = new Vector2(800, 600);
-        public ScreenMatchMode screenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
-        public float matchWidthOrHeight;
     }
 
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour
     {
-        public enum BlockingObjects
-        {
-            None,
-            TwoD,
-            ThreeD,
-            All
-        }
-
-        public bool ignoreReversedGraphics = true;
-        public BlockingObjects blockingObjects = BlockingObjects.None;
     }
 
     [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic = true;
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
@@ -714,18 +671,6 @@ namespace UnityEngine.UI
         private static readonly List<UIBehaviour> _ordered = new List<UIBehaviour>();
         private static readonly List<int> _keys = new List<int>();
         private static bool _running;
-
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-            Run();
-        }
-
-        /// <summary>
-        /// The pass runs every frame, so nothing needs marking.
-        /// </summary>
-        public static void MarkLayoutForRebuild(RectTransform rect)
-        {
-        }
 
         internal static void Track(UIBehaviour controller)
         {

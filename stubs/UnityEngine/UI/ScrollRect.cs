@@ -28,7 +28,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private float m_Size = 0.2f;
 
-        public RectTransform handleRect;
         public Direction direction = Direction.LeftToRight;
         public int numberOfSteps;
         public ScrollEvent onValueChanged = new ScrollEvent();
@@ -43,11 +42,6 @@ namespace UnityEngine.UI
         {
             get { return m_Size; }
             set { m_Size = Mathf.Clamp01(value); }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         private void Set(float input, bool sendCallback)
@@ -79,13 +73,6 @@ namespace UnityEngine.UI
             Clamped
         }
 
-        public enum ScrollbarVisibility
-        {
-            Permanent,
-            AutoHide,
-            AutoHideAndExpandViewport
-        }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
@@ -96,12 +83,7 @@ namespace UnityEngine.UI
         public bool horizontal = true;
         public bool vertical = true;
         public MovementType movementType = MovementType.Elastic;
-        public float elasticity = 0.1f;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
         public float scrollSensitivity = 1f;
-        public ScrollbarVisibility horizontalScrollbarVisibility;
-        public ScrollbarVisibility verticalScrollbarVisibility;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         [SerializeField]
@@ -223,11 +205,6 @@ namespace UnityEngine.UI
             {
                 SetNormalizedPosition(value, 1);
             }
-        }
-
-        public void StopMovement()
-        {
-            _velocity = Vector2.zero;
         }
 
         /// <summary>

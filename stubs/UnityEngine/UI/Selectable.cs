@@ -121,16 +121,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public SpriteState spriteState
-        {
-            get { return m_SpriteState; }
-            set
-            {
-                m_SpriteState = value;
-                OnSetProperty();
-            }
-        }
-
         public Graphic targetGraphic
         {
             get { return m_TargetGraphic; }
@@ -145,21 +135,6 @@ namespace UnityEngine.UI
         {
             get { return m_TargetGraphic as Image; }
             set { targetGraphic = value; }
-        }
-
-        protected bool isPointerInside
-        {
-            get { return _isPointerInside; }
-        }
-
-        protected bool isPointerDown
-        {
-            get { return _isPointerDown; }
-        }
-
-        protected bool hasSelection
-        {
-            get { return _hasSelection; }
         }
 
         protected SelectionState currentSelectionState
@@ -441,11 +416,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -580,22 +550,6 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn()
         {
             return m_Toggles.Any(toggle => toggle != null && toggle.isOn);
-        }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return m_Toggles.Where(toggle => toggle != null && toggle.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle toggle in m_Toggles.ToArray())
-            {
-                toggle.isOn = false;
-            }
-            m_AllowSwitchOff = oldAllowSwitchOff;
         }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        public abstract int GetPersistentEventCount();
-
         protected static void InvokeSafely(Action call)
         {
             try
@@ -45,21 +43,6 @@ namespace UnityEngine.Events
             _listeners.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
-        public int ListenerCount
-        {
-            get { return _listeners.Count; }
-        }
-
-        public override int GetPersistentEventCount()
-        {
-            return 0;
-        }
-
         public void Invoke()
         {
             foreach (UnityAction listener in _listeners.ToArray())
@@ -82,21 +65,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call)
         {
             _listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
-        public int ListenerCount
-        {
-            get { return _listeners.Count; }
-        }
-
-        public override int GetPersistentEventCount()
-        {
-            return 0;
         }
 
         public void Invoke(T0 arg0)
