@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public sealed class Shader : Object
     {
-        private static readonly Dictionary<string, int> _propertyIds = new Dictionary<string, int>();
-        private static readonly List<string> _propertyNames = new List<string>();
         private static readonly Dictionary<string, Shader> _shaders = new Dictionary<string, Shader>();
         private static readonly HashSet<string> _globalKeywords = new HashSet<string>();
 
@@ -92,14 +90,6 @@ namespace UnityEngine
             }
         }
 
-        internal static string IdToName(int id)
-        {
-            lock (_propertyIds)
-            {
-                return id >= 0 && id < _propertyNames.Count ? _propertyNames[id] : "";
-            }
-        }
-
         public static void EnableKeyword(string keyword) { _globalKeywords.Add(keyword); }
     }
 
@@ -165,10 +155,7 @@ namespace UnityEngine
             return _colors.ContainsKey(propertyName) && _shader == null;
         }
 
-        public bool HasProperty(int nameID) { return HasProperty(Shader.IdToName(nameID)); }
-
         public void SetColor(string propertyName, Color value) { _colors[propertyName] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.IdToName(nameID), value); }
 
         public Color GetColor(string propertyName)
         {
@@ -179,10 +166,7 @@ namespace UnityEngine
             return propertyName == "_Color" || propertyName == "_SpecColor" ? Color.white : new Color(0f, 0f, 0f, 0f);
         }
 
-        public Color GetColor(int nameID) { return GetColor(Shader.IdToName(nameID)); }
-
         public void SetFloat(string propertyName, float value) { _floats[propertyName] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.IdToName(nameID), value); }
 
         public float GetFloat(string propertyName)
         {
@@ -190,13 +174,9 @@ namespace UnityEngine
             return _floats.TryGetValue(propertyName, out value) ? value : 0f;
         }
 
-        public float GetFloat(int nameID) { return GetFloat(Shader.IdToName(nameID)); }
-
         public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-        public int GetInt(int nameID) { return (int)GetFloat(nameID); }
 
         public void SetVector(string propertyName, Vector4 value) { _vectors[propertyName] = value; }
-        public void SetVector(int nameID, Vector4 value) { SetVector(Shader.IdToName(nameID), value); }
 
         public Vector4 GetVector(string propertyName)
         {
@@ -206,18 +186,13 @@ namespace UnityEngine
             return _colors.TryGetValue(propertyName, out c) ? (Vector4)c : Vector4.zero;
         }
 
-        public Vector4 GetVector(int nameID) { return GetVector(Shader.IdToName(nameID)); }
-
         public void SetTexture(string propertyName, Texture value) { _textures[propertyName] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IdToName(nameID), value); }
 
         public Texture GetTexture(string propertyName)
         {
             Texture value;
             return _textures.TryGetValue(propertyName, out value) ? value : null;
         }
-
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.IdToName(nameID)); }
 
         public void SetTextureOffset(string propertyName, Vector2 value) { _offsets[propertyName] = value; }
 
