@@ -55,8 +55,11 @@ public class AnimationController : MonoBase
             _animator.Stop();
             _animationStates.Add(animStateExt);
             // Events at the clip's end and at time 0 call back here when forward or reverse
-            // playback finishes. They are added to the shared clip, so each Awake adds another
-            // pair.
+            // playback finishes. They are added to the shared clip once, for every instance.
+            if (animState.clip.events.Any(e => e.functionName == "OnAnimationFinishedForward"))
+            {
+                continue;
+            }
             AnimationEvent animationEvent = new AnimationEvent
             {
                 functionName = "OnAnimationFinishedForward",
@@ -172,7 +175,7 @@ public class AnimationController : MonoBase
 
     public void PlayAnimation(string animationName, eAnimateDirection direction = eAnimateDirection.Forward)
     {
-        // An unknown name gives a null state, which throws when the request is played.
+        // An unknown name throws before any request is made.
         AnimationStateExt animationState = GetAnimation(animationName);
         AnimationRequest animationRequest = new AnimationRequest(animationState, direction);
         PlayAnimation(animationRequest);
@@ -324,14 +327,15 @@ public class AnimationController : MonoBase
 
     private void PlayNextAnimationInQueue()
     {
-        // Queued requests take priority over loop counting.
+        // Queued requests take priority over loop counting, which needs a current request (a reset
+        // run by the reverse callback clears it).
         if (_queuedAnimations.Count > 0)
         {
             AnimationRequest animationRequest = _queuedAnimations[0];
             _queuedAnimations.RemoveAt(0);
             ForcePlayAnimation(animationRequest);
         }
-        else
+        else if (_currentAnimation != null)
         {
             // Counts completed passes; it is reset on every ForcePlayAnimation.
             _numberOfTimesPlayed++;
@@ -381,7 +385,7 @@ public class AnimationController : MonoBase
                 return animationState;
             }
         }
-        return null;
+        throw new ArgumentException("No animation named '" + animationName + "'", "animationName");
     }
 
     private void PlayCurrentAnimationInReverse()
@@ -419,13 +423,13 @@ public class AnimationController : MonoBase
         public string Name { get { return State.name; } }
         public bool IsPlayInReverse { get { return _metaData.AnimateBehavior == ModelAnimation.eBehaviour.FORWARD_REVERSE; } }
         /// <summary>
-        /// Looping requires FORWARD behaviour with TimesToAnimate above 1.
+        /// Looping requires FORWARD behaviour with TimesToAnimate above 1, or looping forever.
         /// </summary>
-        public bool IsLooping { get { return _metaData.AnimateBehavior == ModelAnimation.eBehaviour.FORWARD && _metaData.TimesToAnimate > 1; } }
+        public bool IsLooping { get { return _metaData.AnimateBehavior == ModelAnimation.eBehaviour.FORWARD && (_metaData.TimesToAnimate > 1 || IsLoopForever); } }
         /// <summary>
-        /// Because IsLooping needs TimesToAnimate above 1, this expression is never true.
+        /// FORWARD behaviour with TimesToAnimate 0 or -1 loops until the animation is reset.
         /// </summary>
-        public bool IsLoopForever { get { return IsLooping && (_metaData.TimesToAnimate == 0 || _metaData.TimesToAnimate == -1); } }
+        public bool IsLoopForever { get { return _metaData.AnimateBehavior == ModelAnimation.eBehaviour.FORWARD && (_metaData.TimesToAnimate == 0 || _metaData.TimesToAnimate == -1); } }
         public int NumberOfTimesToPlay { get { return _metaData.TimesToAnimate; } }
         public ModelAnimation MetaData { get { return _metaData; } }
 

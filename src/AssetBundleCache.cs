@@ -270,6 +270,11 @@ public class AssetBundleCache : MonoBase
       }
     }
 
+    // The request is removed before the callbacks, so a request for the same URL made inside a
+    // callback starts a new download and is called back.
+    _requests.Remove(args.DownloadUrl);
+    _pendingDownloads.Remove(args.DownloadUrl);
+
     // The bundle is stored before callbacks fire so that callbacks can already find it through
     // GetFromLoadedBundles.
     if(keepBundleLoaded && args.WasSuccessful && bundle != null)
@@ -290,11 +295,6 @@ public class AssetBundleCache : MonoBase
     // objects.
     if(!keepBundleLoaded && bundle != null)
       bundle.Unload(true);
-
-    // The request is removed only at the end, so a request for the same URL made inside a callback
-    // joins this finished request and is never called back.
-    _requests.Remove(args.DownloadUrl);
-    _pendingDownloads.Remove(args.DownloadUrl);
   }
 
   private void AddLoadedBundle(AssetBundle bundle, DownloadTaskArgs args)

@@ -200,9 +200,13 @@ public class CustomizerMenuView : BaseView
 		return newSubgroup.GetComponent<MenuGroupView>();
 	}
 
+	/// <summary>
+	/// Null when the option's type has no prefab; GetMenuOptionPrefab has logged it.
+	/// </summary>
 	private GameObject SpawnMenuItem(MenuOption menuOption)
 	{
-		return GameObject.Instantiate(CustomizerManager.Instance.GetMenuOptionPrefab(menuOption.Type));
+		GameObject prefab = CustomizerManager.Instance.GetMenuOptionPrefab(menuOption.Type);
+		return prefab == null ? null : GameObject.Instantiate(prefab);
 	}
 
 	private void InitializeMenuGroup(MenuGroup menuGroup)
@@ -221,6 +225,10 @@ public class CustomizerMenuView : BaseView
 	private void InitializeMenuOption(MenuOption menuOption, MenuGroupView groupView)
 	{
 		GameObject newMenuItem = SpawnMenuItem(menuOption);
+		if (newMenuItem == null)
+		{
+			return;
+		}
 		groupView.AddItemToGroup(newMenuItem);
 
 		var menuOptionView = newMenuItem.GetComponent<MenuOptionView>();

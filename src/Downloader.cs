@@ -23,8 +23,7 @@ public static class Downloader
 
 	/// <summary>
 	/// Fires the error handler for every download that is still running or has not started yet. It
-	/// then drops the queue and resets the running count, so requests already started are no longer
-	/// counted.
+	/// then drops the queue; requests already started free their slot when their end routine runs.
 	/// </summary>
 	public static void StopAllDownloads()
 	{
@@ -41,7 +40,6 @@ public static class Downloader
 		_downloads.Clear();
 
 		_requestQueue.Clear();
-		_currentNumberOfRequests = 0;
 	}
 
 	public static void DownloadVideo(DownloadVideoTask downloadTask)
@@ -100,28 +98,28 @@ public static class Downloader
 		HandleDownloadRequest(downloadTask, coroutine);
 	}
 
-	public static IEnumerator IEDownloadVideo(WWW www, DownloadVideoTask task)
+	public static IEnumerator IEDownloadVideo(System.Func<WWW> www, DownloadVideoTask task)
 	{
 		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
 
 		OnDownloadVideoFinished(task, false);
 	}
 
-	public static IEnumerator IEDownloadBytes(WWW www, DownloadBytesTask task)
+	public static IEnumerator IEDownloadBytes(System.Func<WWW> www, DownloadBytesTask task)
 	{
 		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
 
 		OnDownloadBytesFinished(task, false);
 	}
 
-	public static IEnumerator IEDownloadImage(WWW www, DownloadTextureTask task)
+	public static IEnumerator IEDownloadImage(System.Func<WWW> www, DownloadTextureTask task)
 	{
 		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
 
 		OnDownloadImageFinished(task, false);
 	}
 
-	public static IEnumerator IEDownloadAssetBundle(WWW www, DownloadAssetBundleTask task)
+	public static IEnumerator IEDownloadAssetBundle(System.Func<WWW> www, DownloadAssetBundleTask task)
 	{
 		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
 
@@ -129,11 +127,12 @@ public static class Downloader
 	}
 
 	/// <summary>
-	/// Stores the WWW on the task so the finished handlers can read its result, error and retry
-	/// state later.
+	/// Creates the WWW, which starts the request, and stores it on the task so the finished
+	/// handlers can read its result, error and retry state later.
 	/// </summary>
-	private static IEnumerator IERunDownload<T>(WWW www, DownloadTask<T> task)
+	private static IEnumerator IERunDownload<T>(System.Func<WWW> createWWW, DownloadTask<T> task)
 	{
+		WWW www = createWWW();
 		task.Args.WWW = www;
 
 		float progress = 0f;
@@ -398,7 +397,11 @@ public static class Downloader
 		}
 	}
 
-	private static WWW InitializeDownloadTask<T1>(DownloadTask<T1> task, bool isAssetBundle)
+	/// <summary>
+	/// A WWW starts its request when it is made, so this gives the way to make it, and the queue
+	/// makes it when it starts the download.
+	/// </summary>
+	private static System.Func<WWW> InitializeDownloadTask<T1>(DownloadTask<T1> task, bool isAssetBundle)
 	{
 		// Make sure the download url is set
 		if (HandleEmptyUrl(task))
@@ -406,14 +409,14 @@ public static class Downloader
 			return null;
 		}
 
-		WWW www;
+		System.Func<WWW> www;
 		if (isAssetBundle)
 		{
-			www = WWWHelper.CreateAssetBundleWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers, task.Args.Version);
+			www = () => WWWHelper.CreateAssetBundleWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers, task.Args.Version);
 		}
 		else
 		{
-			www = WWWHelper.CreateGetWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers);
+			www = () => WWWHelper.CreateGetWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers);
 		}
 		
 		return www;

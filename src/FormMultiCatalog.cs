@@ -268,7 +268,7 @@ public class FormMultiCatalog : FormBase
 	private void OnCatalogDataError(HttpError error)
 	{
 		// if there is no internet, load data from cache
-		if (InternetManager.Instance.IsInAirplaneMode)
+		if (InternetManager.Instance.IsInAirplaneMode || WWWHelper.IsErrorFromNoInternet(error))
 		{
 			DownloadCatalogButtonsFromCache(error);
 		}

@@ -36,10 +36,10 @@ public class HttpRequest : MonoBehaviour
 	private static GameObject _httpContainer;
 
 	/// <summary>
-	/// The ?? operator bypasses Unity's overloaded null check, so a container destroyed by Unity
-	/// without going through CleanUp will not be recreated.
+	/// Unity's null check also catches a container destroyed without going through CleanUp, which
+	/// is then made again.
 	/// </summary>
-	public static GameObject HttpContainer { get { return _httpContainer ?? (_httpContainer = new GameObject(CONTAINER_NAME)); } }
+	public static GameObject HttpContainer { get { return _httpContainer != null ? _httpContainer : (_httpContainer = new GameObject(CONTAINER_NAME)); } }
 
 	public HttpMethod Method;
 	public string Url;
@@ -242,10 +242,9 @@ public class HttpRequest : MonoBehaviour
 
 		if (www.error != null)
 		{
-			// On error the method exits before CleanUp, so the component and the container stay
-			// alive.
 			var error = new HttpError("Network Connection Error.", www.error, www.responseHeaders);
 			ReturnError(error);
+			CleanUp();
 			yield break;
 		}
 

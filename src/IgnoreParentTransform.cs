@@ -36,6 +36,10 @@ public class IgnoreParentTransform : MonoBase
 		{
 			ConstantScale = _transform.lossyScale;
 		}
+
+		// OnEnable runs before Start locks z, so a lock set in the inspector keeps the starting z
+		// until then.
+		_startingPositionZ = _transform.position.z;
 	}
 
 	protected void Start()

@@ -65,11 +65,14 @@ public class ImageMedia : MediaData
             if(Texture == null)
             {
                 // The texture is reloaded only long enough to write the PNG, then released with
-                // OnHidden.
+                // OnHidden. A failed reload writes nothing and hands on no path.
                 AsyncTask<AssetBundle, DownloadTaskArgs>.OnFinishedCallback onPictureReloaded = (bundle, args) =>
                     {
                         OnTextureReloadedNoUnload(bundle, args);
-                        WriteLocalFile();
+                        if (Texture != null)
+                        {
+                            WriteLocalFile();
+                        }
                         onFinishedCallback.Invoke(_localFilePath);
                         OnHidden();
                     };

@@ -22,7 +22,7 @@ public class LoadScreenManager : MonoBase
     private static LoadScreenManager _instance;
 
     private FormLoadScreen _formLoadScreen;
-    private List<LoadScreenPartition> _partitions;
+    private List<LoadScreenPartition> _partitions = new List<LoadScreenPartition>();
     // Represents the function to call after download is finished
     private ActionRequestBase _onComplete;
     private float _previousPercentComplete;
@@ -206,6 +206,7 @@ public class LoadScreenManager : MonoBase
 
     private IEnumerator IESignalLoadScreenFinished()
     {
+        ActionRequestBase onComplete = _onComplete;
         for (int i = 0;
             i < _numberOfFramesToShow100;
             i++)
@@ -214,8 +215,9 @@ public class LoadScreenManager : MonoBase
         }
 
         // The callback is copied and Reset is run before it, so the callback can safely start a
-        // new loading sequence.
-        if (_onComplete != null)
+        // new loading sequence. A sequence begun meanwhile has replaced the callback, and is left
+        // to finish on its own.
+        if (_onComplete != null && _onComplete == onComplete)
         {
             ActionRequestBase temp = _onComplete;
             Reset();

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 /// Turns one-pointer drags into rotation with momentum, two-pointer drags into pan and pinch zoom,
 /// and scroll into zoom, all on Pivot.
 /// </summary>
-public class ManipulateObjectController : MonoBase, IDragHandler, IPointerClickHandler, IPointerDownHandler, IScrollHandler
+public class ManipulateObjectController : MonoBase, IDragHandler, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IScrollHandler
 {
     public delegate void OnUpdated();
     public delegate void OnClicked(PointerEventData eventData);
@@ -73,8 +73,9 @@ public class ManipulateObjectController : MonoBase, IDragHandler, IPointerClickH
     {
         if (_didMoveThisFrame)
         {
-            // Two touches pan and zoom; any other moving pointer rotates.
-            if (Input.touchCount > 1)
+            // Two touches that are both down on this object pan and zoom; any other moving pointer
+            // rotates.
+            if (Input.touchCount > 1 && _pointerEventData1 != null && _pointerEventData2 != null)
             {
                 HandleTwoFingerDrag();
             }
@@ -207,6 +208,19 @@ public class ManipulateObjectController : MonoBase, IDragHandler, IPointerClickH
         _rotateDeltaDamp = new List<Vector2>();
         _rotationFalloff = Vector2.zero;
         _applyRotationFalloff = false;
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        // A lifted pointer takes no part in a later two-finger drag.
+        if (Helper.IsFirstPointer(eventData))
+        {
+            _pointerEventData1 = null;
+        }
+        else if (Helper.IsSecondPointer(eventData))
+        {
+            _pointerEventData2 = null;
+        }
     }
 
     public void OnPointerClick(PointerEventData eventData)

@@ -29,7 +29,11 @@ public class MediaTileView : TileButtonView<MediaComponent>
             // The listener only refreshes the tile once the thumbnail is reloaded, because no
             // sprite is available yet.
             thumbnail.AddListenerOnReloaded(OnMediaReloaded);
+        }
 
+        // Shown whether or not its sprite is loaded, as OnDestroy hides it.
+        if (thumbnail != null)
+        {
             thumbnail.OnShown();
         }
 

@@ -179,9 +179,9 @@ public class ObderexHorizontalSnap : MonoBehaviour, IEventSystemHandler, IBeginD
         this._lerpTarget = this._positions[this._currentScreen];
     }
 
-    // used for recalculations of direciton OnEndDrag
+    // used for recalculations of direciton OnEndDrag: one page in the drag direction from the page
+    // OnBeginDrag stored in _currentScreen
     private Vector3 UpdateTargetScreenBasedOnMovement() {
-        _currentScreen = GetCurrentScreen();
         UpdateCurrentScreen(_dragDir);
         return this._positions[this._currentScreen];
     }
@@ -267,15 +267,15 @@ public class ObderexHorizontalSnap : MonoBehaviour, IEventSystemHandler, IBeginD
     }
 
     private void HandleEndDragFastSwipe(float dragDistanceX) {
-        // This sets _currentScreen one page in the drag direction, and MoveScreens then adds to
-        // that step.
+        // This sets _currentScreen one page in the drag direction, and MoveScreens then adds the
+        // pages beyond that first one.
         this.LerpToClosest();
 
         // how many screens per second did we move?
-        float distance = dragDistanceX / _fastSwipeCounter / _dpi / (Time.time - _startDragTime);
+        float distance = Mathf.Abs(dragDistanceX) / _fastSwipeCounter / _dpi / (Time.time - _startDragTime);
 
-        // ceil it to get the number of pages to move in our favor
-        var screensToMove = Mathf.CeilToInt(distance / 5f);
+        // ceil it to get the number of pages to move in our favor, in the drag direction
+        var screensToMove = (Mathf.CeilToInt(distance / 5f) - 1) * _dragDir;
 
         // complete movement
         MoveScreens(screensToMove);

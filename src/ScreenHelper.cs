@@ -86,12 +86,12 @@ public class ScreenHelper : MonoBase
         return info;
     }
     /// <summary>
-    /// A request for the main camera returns its cached info, whatever distanceInZ is passed.
+    /// A request for the main camera at the depth of its cached info returns that info.
     /// </summary>
     public CameraInfo GetScreenValues3D(Camera camera, float distanceInZ)
     {
         //Find if it matches one of our known cameras
-        if (CameraInfoMain != null && camera == CameraInfoMain.Camera)
+        if (CameraInfoMain != null && camera == CameraInfoMain.Camera && distanceInZ == CameraInfoMain.DistanceInZ)
             return CameraInfoMain;
 
         CameraInfo info = new CameraInfo(camera, distanceInZ);

@@ -250,7 +250,22 @@ public class ServerAPI : MonoBase
     private void OnAPICheckSuccess(string data)
     {
         JsonSerializerSettings settings = new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore };
-        List<string> responseList = JsonConvert.DeserializeObject<List<string>>(data, settings);
+        List<string> responseList = null;
+        try
+        {
+            responseList = JsonConvert.DeserializeObject<List<string>>(data, settings);
+        }
+        catch (JsonException e)
+        {
+            Debug.LogException(e);
+        }
+
+        // A malformed body or a JSON null is no list: every waiting caller gets an error.
+        if (responseList == null)
+        {
+            OnAPICheckError(new HttpError("The list of API versions could not be read.", ServerErrorMessages.ServerErrorCode));
+            return;
+        }
 
         // The server returns the list of supported API versions; the build is valid only if its
         // version is in it.
@@ -316,7 +331,22 @@ public class ServerAPI : MonoBase
 
         JsonSerializerSettings settings = new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore };
 
-        _loginData = JsonConvert.DeserializeObject<LoginSessionData>(data, settings);
+        try
+        {
+            _loginData = JsonConvert.DeserializeObject<LoginSessionData>(data, settings);
+        }
+        catch (JsonException e)
+        {
+            Debug.LogException(e);
+            _loginData = null;
+        }
+
+        // A malformed body or a JSON null is reported as a server error to every waiting caller.
+        if (_loginData == null)
+        {
+            OnLoginError(new HttpError("The login response could not be read.", ServerErrorMessages.ServerErrorCode));
+            return;
+        }
 
         _sessionToken = _loginData.UUID;
 

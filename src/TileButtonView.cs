@@ -89,10 +89,10 @@ public abstract class TileButtonView : ButtonView
             if (aspectRatioFitter == null)
                 aspectRatioFitter = image.gameObject.AddComponent<AspectRatioFitter>();
 
-            // EnvelopeParent with ratio 1 makes the image cover the parent as a square, cropping
-            // past the edges.
+            // EnvelopeParent with the sprite's ratio makes the image cover the parent in its own
+            // proportions, cropping past the edges.
             aspectRatioFitter.aspectMode = AspectRatioFitter.AspectMode.EnvelopeParent;
-            aspectRatioFitter.aspectRatio = 1.0f;
+            aspectRatioFitter.aspectRatio = sprite.rect.width / sprite.rect.height;
         }
         else
         {

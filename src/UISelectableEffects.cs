@@ -10,11 +10,11 @@ public class UISelectableEffects : MonoBase {
 	private Color _normalColor = Color.white;
 	private Color _highlightedColor = Color.white;
 	/// <summary>
-	/// These channels are far above Color's 0 to 1 range; they are used only when the transition is
-	/// not ColorTint.
+	/// Given on the 0 to 255 scale and brought into Color's 0 to 1 range; they are used only when
+	/// the transition is not ColorTint.
 	/// </summary>
-	private Color _pressedColor = new Color(200f, 200f, 200f, 255f);
-	private Color _disabledColor = new Color(200f, 200f, 200f, 128f);
+	private Color _pressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f);
+	private Color _disabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f);
 
 	public bool SwapMatColorWhenAble = false;
 	public GameObject OnPressedObject;
@@ -39,8 +39,10 @@ public class UISelectableEffects : MonoBase {
 			_highlightedColor = _selectable.colors.highlightedColor;
 			_pressedColor = _selectable.colors.pressedColor;
 			_disabledColor = _selectable.colors.disabledColor;
+		}
 
-			// instance those materials
+		// instance those materials, which either transition may tint when SwapMatColorWhenAble is set
+		if (_selectable.transition == Selectable.Transition.ColorTint || SwapMatColorWhenAble) {
 			if (IconColorSwap != null && IconColorSwap.material != null) {
 				// Replaces shared materials with copies so that tinting one control doesn't change
 				// others; only the shader and colour are carried over.
@@ -49,7 +51,9 @@ public class UISelectableEffects : MonoBase {
 			if (TextColorSwap != null && TextColorSwap.material != null) {
 				TextColorSwap.material = InstanceMaterial(TextColorSwap.material);
 			}
+		}
 
+		if (_selectable.transition == Selectable.Transition.ColorTint) {
 			_graphicColorSwap = _selectable.targetGraphic;
 			if (_graphicColorSwap != null && _graphicColorSwap.material != null) {
 				_graphicColorSwap.material = InstanceMaterial(_graphicColorSwap.material);

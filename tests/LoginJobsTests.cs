@@ -45,6 +45,17 @@ public class LoginJobsTests
 			Assert.Contains("OnlineOffline  [toggle off] \"Offline Mode\" (disabled)", shown);
 			Assert.Contains("Login Error: This version of the app is no longer supported.", shown);
 			Assert.DoesNotContain("Password", shown);
+
+			// A version list the app cannot read is an error, each time it is asked.
+			File.WriteAllText(Path.Combine(data, "version.json"), "{\"versions\": [\"2.1\"]}");
+			for (int i = 0; i < 2; i++)
+			{
+				string result = null;
+				ServerAPI.Instance.RunAPICheck(new ActionRequestBasic(() => result = "valid"), new ActionRequestBasic(() => result = "invalid"),
+					error => result = "error");
+				Engine.RunUntil(() => result != null, 5);
+				Assert.Equal("error", result);
+			}
 		}
 		finally
 		{

@@ -144,7 +144,8 @@ public class RulesTests
 		Assert.Equal("https://test-static.viewer-service.example/app/9.9/service-config.json", api.ServerConfigUrl);
 
 		// The API's URLs were rebuilt: the version check reaches the backend stand-in, which
-		// supports 2.1 only.
+		// supports 2.1 only. The request container, destroyed meanwhile, is made again.
+		UnityEngine.Object.DestroyImmediate(HttpRequest.HttpContainer);
 		string result = null;
 		api.RunAPICheck(new ActionRequestBasic(() => result = "valid"), new ActionRequestBasic(() => result = "invalid"),
 			error => result = "error " + error.ServerErrorMessage);
@@ -158,6 +159,9 @@ public class RulesTests
 		TestSupport.StartScene();
 		LoadScreenManager loader = LoadScreenManager.Instance;
 		DownloadManager downloads = new GameObject("downloads").AddComponent<DownloadManager>();
+		// Progress before any sequence changes nothing and keeps later updates coming.
+		EventManager.Instance.SignalDownloadProgress(1, 0.5f);
+		Engine.RunFrames(2);
 		int completed = 0;
 		loader.BeginLoadingSequence(new ActionRequestBasic(() => completed++), DownloadManager.eDownloadType.Normal,
 			new LoadScreenPartition(downloads));
@@ -191,6 +195,25 @@ public class RulesTests
 		Engine.RunFrames(20);
 		Assert.Equal(1, completed);
 		Assert.False(loader.IsLoadingInProgress);
+
+		// A sequence begun while the last one holds on 100% replaces its callback and waits for
+		// its own download.
+		loader.BeginLoadingSequence(new ActionRequestBasic(() => completed++), DownloadManager.eDownloadType.Normal,
+			new LoadScreenPartition(downloads));
+		Engine.RunFrames(7);
+		Assert.Equal("100%", percent.text);
+		int next = 0;
+		loader.BeginLoadingSequence(new ActionRequestBasic(() => next++), DownloadManager.eDownloadType.Normal,
+			new LoadScreenPartition(downloads));
+		downloads.OnDownloadStarted(3, "http://localhost:8090/c", 100);
+		Engine.RunFrames(20);
+		Assert.Equal(0, next);
+		Assert.True(loader.IsLoadingInProgress);
+		downloads.OnDownloadFinished();
+		EventManager.Instance.SignalDownloadProgress(3, 1f);
+		Engine.RunFrames(20);
+		Assert.Equal(1, next);
+		Assert.Equal(1, completed);
 	}
 
 	[Fact]
@@ -200,7 +223,10 @@ public class RulesTests
 		TestSupport.StartServer();
 		var calls = new List<DownloadTaskArgs>();
 		var missing = new DownloadTaskArgs(1, "http://localhost:8090/media/no-such-file.png", ".png", "1") { TotalNumberOfRetrys = 2 };
+		int requests = Engine.PendingRequests;
 		Downloader.DownloadBytes(new DownloadBytesTask((bytes, args) => calls.Add(args), missing));
+		// The request goes out when the queue starts it, in a later frame.
+		Assert.Equal(requests, Engine.PendingRequests);
 		Engine.RunUntil(() => calls.Count > 0);
 		Engine.RunFrames(30);
 
@@ -288,6 +314,66 @@ public class RulesTests
 		Assert.True(clips["animation2"].speed < 0);
 		Engine.RunSeconds(1.5f);
 		Assert.True(clips.IsPlaying("Animation1"));
+
+		// A name not among the clips is refused and leaves the controller working.
+		Engine.RunSeconds(2f);
+		Assert.Throws<ArgumentException>(() => controller.PlayAnimation("animation9"));
+		controller.PlayAnimation(2);
+		Engine.RunSeconds(1.5f);
+		// Reset without snapping plays the open one back, then forgets it.
+		controller.ResetAnimations(false);
+		Engine.RunSeconds(1.5f);
+		Assert.False(clips.isPlaying);
+		Assert.Empty(Engine.Errors);
+		// 0 times to animate loops until reset.
+		var other = new GameObject("Other");
+		Animation otherClips = UnityEngine.Object.Instantiate(prefab, other.transform).GetComponent<Animation>();
+		AnimationController.SetupAnimationController(other.transform, new[]
+		{
+			new ModelAnimation { Id = 1, DisplayName = "Spin", AnimateBehavior = ModelAnimation.eBehaviour.FORWARD, TimesToAnimate = 0 },
+		}).PlayAnimation(1);
+		Engine.RunSeconds(3.5f);
+		Assert.True(otherClips.IsPlaying("Animation1"));
+	}
+
+	[Fact]
+	public void ABundleRequestedAgainFromItsCallbackIsDownloadedAgainAndAnEmptyBundleHasNoMainAsset()
+	{
+		TestSupport.StartScene();
+		const string url = "http://localhost:8090/media/no-such-bundle";
+		var results = new List<bool>();
+		AssetBundleCache.Instance.ForceCacheAndLoad(new DownloadAssetBundleTask((bundle, args) =>
+		{
+			results.Add(args.WasSuccessful);
+			// A retry from the failed download's callback.
+			AssetBundleCache.Instance.ForceCacheAndLoad(new DownloadAssetBundleTask((retried, retryArgs) => results.Add(retryArgs.WasSuccessful),
+				new DownloadTaskArgs(2, url, ".png", "2") { TotalNumberOfRetrys = 0 }));
+		}, new DownloadTaskArgs(1, url, ".png", "1") { TotalNumberOfRetrys = 0 }));
+		Engine.RunUntil(() => results.Count == 2, 5);
+		Assert.Equal(new[] { false, false }, results);
+
+		AssetBundle unloaded = AssetBundle.LoadFromMemory(Encoding.UTF8.GetBytes("{\"name\":\"Model\"}"));
+		unloaded.Unload(true);
+		Assert.Null(AssetBundleHelper.GetMainAsset(unloaded));
+	}
+
+	[Fact]
+	public void TilesKeepTheThumbnailsProportionsAndALockedZKeepsTheStartingZ()
+	{
+		TestSupport.FreshEngine();
+		var tile = new GameObject("Tile").AddComponent<CatalogTileView>();
+		tile.Image = new GameObject("Image").AddComponent<Image>();
+		tile.OnSpriteUpdated(Sprite.Create(new Texture2D(4, 2), new Rect(0, 0, 4, 2), new Vector2(0.5f, 0.5f)));
+		Assert.Equal(2f, tile.Image.GetComponent<AspectRatioFitter>().aspectRatio);
+
+		// The lock is set before the object is first enabled, as in a scene.
+		var locked = new GameObject("Locked");
+		locked.SetActive(false);
+		locked.transform.position = new Vector3(1, 2, 5);
+		locked.AddComponent<IgnoreParentTransform>().LockPositionZ = true;
+		locked.SetActive(true);
+		Engine.RunFrames(2);
+		Assert.Equal(5f, locked.transform.position.z);
 	}
 
 	[Fact]

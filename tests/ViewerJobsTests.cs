@@ -83,7 +83,10 @@ public class ViewerJobsTests
 	public void Job09_SeveralClipsGiveAMenuAndTheChosenOnePlays()
 	{
 		OpenCatalog(1);
+		// The model is shown a second time, as a new copy that shares its clips with the first.
 		Do("click ShowMenu");
+		Do("click Product(Clone)#2");
+		Do("click Product(Clone)#1");
 		Do("click Product(Clone)#2");
 		Do("click HideMenu");
 		Assert.DoesNotContain(" playing ", View3D());
@@ -94,9 +97,11 @@ public class ViewerJobsTests
 		Assert.Contains("MenuItem(Clone)#2  [button] \"Flex Sole\"", menu);
 		Assert.Contains("MenuItem(Clone)#3  [button] \"Spin\"", menu);
 
-		// "Spin" is the model's clip animation4 (metadata Id 4), played twice.
+		// "Spin" is the model's clip animation4 (metadata Id 4, 2 s long), played twice: still
+		// playing after 3.5 s.
 		Do("click MenuItem(Clone)#3");
 		Assert.DoesNotContain("\"Lace Up\"", Do("show"));
+		Do("frames 30");
 		Assert.Contains("playing animation4", View3D());
 		Do("wait 5");
 		Assert.DoesNotContain(" playing ", View3D());
@@ -149,6 +154,9 @@ public class ViewerJobsTests
 		Do("click Left");
 		Do("click Left");
 		Assert.Contains("Description  \"Side view\"", Do("show"));
+		// A swipe past half a page goes one page on.
+		Do("drag Pages -1100 0");
+		Assert.Contains("Description  \"Top view\"", Do("show"));
 		Do("click Back(Clone)");
 		Assert.Contains("Title  \"Trail Runner // Photos\"", Do("show"));
 		Do("click Back(Clone)");
