@@ -214,6 +214,9 @@ public static class Downloader
 				Debug.LogWarning("Auto retrying download at Url: '" + task.Args.DownloadUrl + "' with error '" + www.error + "'");
 
 				task.Args.NumberOfRetrys++;
+				// The failed attempt's WWW is released here, as the retry makes a new one.
+				www.Dispose();
+				task.Args.WWW = null;
 				// The old timeout is stopped so it cannot force-stop the new attempt.
 				// retryFunction creates a fresh timeout.
 				if (task.Args.TimeoutRoutine != null)

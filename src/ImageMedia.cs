@@ -276,7 +276,7 @@ public class ImageMedia : MediaData
 
 	/// <summary>
 	/// Copies pixels into an uncompressed ARGB32 texture because compressed formats cannot be
-	/// encoded to PNG.
+	/// encoded to PNG. That copy is destroyed once the file is written.
 	/// </summary>
 	private void WriteLocalFile()
 	{
@@ -288,6 +288,7 @@ public class ImageMedia : MediaData
         // Change the extension to something that will be accepted
         string filename = System.IO.Path.GetFileNameWithoutExtension(CacheName) + ".png";
         _localFilePath = TempFileCache.Instance.WriteTempBytesToCache(texture.EncodeToPNG(), filename);
+        UnityEngine.Object.Destroy(texture);
 	}
 
 

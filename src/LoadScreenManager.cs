@@ -206,7 +206,7 @@ public class LoadScreenManager : MonoBase
 
     private IEnumerator IESignalLoadScreenFinished()
     {
-        ActionRequestBase onComplete = _onComplete;
+        List<LoadScreenPartition> partitions = _partitions;
         for (int i = 0;
             i < _numberOfFramesToShow100;
             i++)
@@ -215,13 +215,16 @@ public class LoadScreenManager : MonoBase
         }
 
         // The callback is copied and Reset is run before it, so the callback can safely start a
-        // new loading sequence. A sequence begun meanwhile has replaced the callback, and is left
-        // to finish on its own.
-        if (_onComplete != null && _onComplete == onComplete)
+        // new loading sequence. A sequence begun meanwhile has replaced the partition list, and is
+        // left to finish on its own. Without a callback the sequence still ends.
+        if (_partitions == partitions)
         {
             ActionRequestBase temp = _onComplete;
             Reset();
-            temp.RunAction();
+            if (temp != null)
+            {
+                temp.RunAction();
+            }
         }
     }
 

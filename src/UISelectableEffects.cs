@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +22,7 @@ public class UISelectableEffects : MonoBase {
 	public Image IconColorSwap;
 	public Text TextColorSwap;
 	private Graphic _graphicColorSwap;
+	private readonly List<Material> _instancedMaterials = new List<Material>(); // destroyed with this component
 
 	protected enum SelectionState {
 		Normal,
@@ -66,7 +68,14 @@ public class UISelectableEffects : MonoBase {
 
 	private Material InstanceMaterial(Material mat) {
 		var instanceMat = new Material(mat.shader) { color = mat.color };
+		_instancedMaterials.Add(instanceMat);
 		return instanceMat ;
+	}
+
+	protected void OnDestroy() {
+		foreach (Material mat in _instancedMaterials) {
+			Destroy(mat);
+		}
 	}
 
 	public void ApplyNormalState() {
