@@ -365,7 +365,7 @@ public static class Scene
         FormLoadScreenFields(form, go.transform);
     }
 
-    // ---------------------------------------------------------------- forms written by others (fields read off their files)
+    // ---------------------------------------------------------------- form fields
 
     private static void FormLoginFields(FormLogin form, Transform t)
     {

@@ -6,7 +6,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// The login screen's and the catalog select screen's jobs (shared/JOBS.md 1-6, 15, 16, 18), each
+/// The login screen's and the catalog select screen's jobs, each
 /// driven through the scene the player builds with the commands a user types, against the backend
 /// stand-in.
 /// </summary>
@@ -26,7 +26,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job01_AServiceConfigWithAnUnsupportedApiVersionForcesOfflineMode()
+	public void AServiceConfigWithAnUnsupportedApiVersionForcesOfflineMode()
 	{
 		// The backend's service config moves the app to API 2.0, which its version list lacks:
 		// the app checks the version the config gave it, so both the config and the check show.
@@ -64,7 +64,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job02_PasswordLoginShowsTheCatalogSelectAndEachMistakeItsMessage()
+	public void PasswordLoginShowsTheCatalogSelectAndEachMistakeItsMessage()
 	{
 		TestSupport.StartScene();
 
@@ -88,7 +88,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job03_APasscodeLogsInAgainAtTheNextStartUntilLogout()
+	public void APasscodeLogsInAgainAtTheNextStartUntilLogout()
 	{
 		TestSupport.StartScene();
 		Do("click SwitchLoginType");
@@ -109,7 +109,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job04_OfflineLoginNeedsAnEarlierOnlineLoginAndShowsItsCachedCatalogs()
+	public void OfflineLoginNeedsAnEarlierOnlineLoginAndShowsItsCachedCatalogs()
 	{
 		TestSupport.StartScene();
 		Do("click OnlineOffline");
@@ -132,7 +132,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job05_HelpShowsItsTextAndTheErrorButtonOpensItsPage()
+	public void HelpShowsItsTextAndTheErrorButtonOpensItsPage()
 	{
 		TestSupport.StartScene();
 		Do("click FormLogin/Help");
@@ -146,7 +146,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job06_OpeningACatalogShowsTheViewerWithItsProductsAndTheFirstModel()
+	public void OpeningACatalogShowsTheViewerWithItsProductsAndTheFirstModel()
 	{
 		TestSupport.StartScene();
 		LogIn("alice@example.com", "trail-runner");
@@ -164,7 +164,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job15_LandingMediaTilesShowTheirImageDocumentAndVideoAndEmailThem()
+	public void LandingMediaTilesShowTheirImageDocumentAndVideoAndEmailThem()
 	{
 		TestSupport.StartScene();
 		LogIn("alice@example.com", "trail-runner");
@@ -182,7 +182,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job16_SettingsCacheEveryCatalogClearAllDataAndLogOut()
+	public void SettingsCacheEveryCatalogClearAllDataAndLogOut()
 	{
 		TestSupport.StartScene();
 		LogIn("alice@example.com", "trail-runner");
@@ -208,7 +208,7 @@ public class LoginJobsTests
 	}
 
 	[Fact]
-	public void Job18_ACatalogThatFailsToLoadOpensFromItsCacheOffline()
+	public void ACatalogThatFailsToLoadOpensFromItsCacheOffline()
 	{
 		TestSupport.StartScene();
 		LogIn("alice@example.com", "trail-runner");

@@ -6,7 +6,7 @@ using Xunit;
 using static TestSupport;
 
 /// <summary>
-/// The viewer's jobs (shared/JOBS.md 7-14, 17, 19), each driven through the scene the player
+/// The viewer's jobs, each driven through the scene the player
 /// builds with the commands a user types, against the backend stand-in.
 /// </summary>
 public class ViewerJobsTests
@@ -36,7 +36,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job07_ChoosingAnotherProductReplacesTheModel()
+	public void ChoosingAnotherProductReplacesTheModel()
 	{
 		OpenCatalog(1);
 		Assert.Contains("TrailRunner(Clone)", View3D());
@@ -54,7 +54,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job08_DragTurnsScrollZoomsAutoRotateTurnsAndResetRestoresThePose()
+	public void DragTurnsScrollZoomsAutoRotateTurnsAndResetRestoresThePose()
 	{
 		OpenCatalog(1);
 		Assert.Equal("Pivot", PivotLine());
@@ -80,7 +80,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job09_SeveralClipsGiveAMenuAndTheChosenOnePlays()
+	public void SeveralClipsGiveAMenuAndTheChosenOnePlays()
 	{
 		OpenCatalog(1);
 		// The model is shown a second time, as a new copy that shares its clips with the first.
@@ -108,7 +108,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job10_HotspotsShowTextOpenAnAlbumPlayAVideoOpenALinkAndHide()
+	public void HotspotsShowTextOpenAnAlbumPlayAVideoOpenALinkAndHide()
 	{
 		OpenCatalog(1);
 		// Hotspot objects get a random number in their name; the user reads them off `show`,
@@ -135,7 +135,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job11_MediaLibraryPagesImagesWithTitlesOpensThePdfPlaysTheVideoAndExits()
+	public void MediaLibraryPagesImagesWithTitlesOpensThePdfPlaysTheVideoAndExits()
 	{
 		OpenCatalog(1);
 		Do("click Media");
@@ -175,7 +175,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job12_CustomizerSwapsTheSoleKeepsTheChoiceForTheProductAndResetAsksFirst()
+	public void CustomizerSwapsTheSoleKeepsTheChoiceForTheProductAndResetAsksFirst()
 	{
 		OpenCatalog(1);
 		Do("click Customize");
@@ -201,7 +201,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job13_ShareMailsTheScreenshotAndExportsItToTheGallery()
+	public void ShareMailsTheScreenshotAndExportsItToTheGallery()
 	{
 		OpenCatalog(1);
 		Do("click Customize");
@@ -216,7 +216,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job14_SoloViewIsolatesPartsAndNormalViewRestoresThem()
+	public void SoloViewIsolatesPartsAndNormalViewRestoresThem()
 	{
 		OpenCatalog(1);
 		Do("click SoloView");
@@ -236,7 +236,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job17_MainMenuLeavesTheCatalogForCatalogSelect()
+	public void MainMenuLeavesTheCatalogForCatalogSelect()
 	{
 		OpenCatalog(1);
 		Do("click MainMenu(Clone)");
@@ -248,7 +248,7 @@ public class ViewerJobsTests
 	}
 
 	[Fact]
-	public void Job19_TheLogoOpensTheProductsLink()
+	public void TheLogoOpensTheProductsLink()
 	{
 		OpenCatalog(1);
 		Assert.Empty(Device.Log);
