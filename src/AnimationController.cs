@@ -136,16 +136,16 @@ public class AnimationController : MonoBase
          */
         Transform animTransform = animation.transform;
         Transform animParentTransform = animTransform.parent;
-        // Despite its name, this holds the forward direction before the component is added.
-        Vector3 originalEulerAngles = animTransform.forward;
+        // Holds the forward direction before the component is added.
+        Vector3 originalForward = animTransform.forward;
         Vector3 originalScale = animTransform.localScale;
         AnimationController animationController = animation.gameObject.AddComponent<AnimationController>();
         // Process the animation Transform onto the newly parent-ed transform
-        Vector3 scaleForward = animTransform.forward;
+        Vector3 newForward = animTransform.forward;
         // Rotates the parent by the change in forward direction, undoing any rotation the
         // component causes; when nothing changed the angle is 0.
-        Vector3 turnAxis = Vector3.Cross(originalEulerAngles, scaleForward);
-        float turnAngle = Vector3.Angle(originalEulerAngles, scaleForward);
+        Vector3 turnAxis = Vector3.Cross(originalForward, newForward);
+        float turnAngle = Vector3.Angle(originalForward, newForward);
         animParentTransform.Rotate(turnAxis, -turnAngle);
 
         Vector3 localNewScale = animTransform.localScale;

@@ -191,13 +191,13 @@ public class AssetBundleCache : MonoBase
   /// </summary>
   public void UnloadExtraBundles()
   {
-    Dictionary<string, AssetBundleReference> returnDict = new Dictionary<string, AssetBundleReference>();
+    Dictionary<string, AssetBundleReference> keptBundles = new Dictionary<string, AssetBundleReference>();
 
     foreach (KeyValuePair<string, AssetBundleReference> pair in _loadedBundles)
     {
       if (_bundlesNotToUnload.Contains(pair.Key))
       {
-        returnDict.Add(pair.Key, pair.Value);
+        keptBundles.Add(pair.Key, pair.Value);
       }
       else
       {
@@ -205,7 +205,7 @@ public class AssetBundleCache : MonoBase
       }
     }
 
-    _loadedBundles = returnDict;
+    _loadedBundles = keptBundles;
   }
 
   public void SetBundleToNotUnload(string url)

@@ -130,7 +130,7 @@ public abstract class BaseUnityShader
     protected void AddPropertyMapping(ShaderPropertyType propertyType)
     {
         // Uses the default property name for the type from ShaderPropertyMapping.
-        AddPropertyMapping(propertyType, ShaderPropertyMapping.GetShaderName(propertyType));
+        AddPropertyMapping(propertyType, ShaderPropertyMapping.GetPropertyName(propertyType));
     }
 
     protected void AddPropertyMapping(ShaderPropertyType propertyType, string scriptName)

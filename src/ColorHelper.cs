@@ -38,10 +38,10 @@ public static class ColorHelper
 		float b = color.b * 255;
 		// Uses the Rec. 601 luma weights. A colour counts as dark when its luma is at most half.
 		// For example, pure red gives 1 - 0.299 = 0.701, which is dark.
-		float colorLight = 255 - ((0.299f * r) + (0.587f * g) + (0.114f * b));
-		colorLight /= 255;
+		float darkness = 255 - ((0.299f * r) + (0.587f * g) + (0.114f * b));
+		darkness /= 255;
 
-		if (colorLight < 0.5f)
+		if (darkness < 0.5f)
 		{
 			return false;
 		}

@@ -49,10 +49,10 @@ public abstract class CoroutineExtendBase<T> : CoroutineExtendBase
     /// Registers OnError before starting so no error is missed. With autoStart false, the caller
     /// must call Start.
     /// </summary>
-    protected void Init(IEnumerator c, T args, bool autoStart = true)
+    protected void Init(IEnumerator coroutine, T args, bool autoStart = true)
     {
         Args = args;
-        _task = CoroutineExtendManager.CreateTask(c);
+        _task = CoroutineExtendManager.CreateTask(coroutine);
         _task.OnError += TaskErrored;
         if (autoStart)
         {
@@ -79,17 +79,17 @@ public abstract class CoroutineExtendBase<T> : CoroutineExtendBase
 [PublicAPI]
 public class CoroutineExtend : CoroutineExtendBase<object>
 {
-    public CoroutineExtend(IEnumerator c, object obj, bool autoStart = true)
+    public CoroutineExtend(IEnumerator coroutine, object obj, bool autoStart = true)
     {
-        Init(c, obj, autoStart);
+        Init(coroutine, obj, autoStart);
     }
 }
 
 [PublicAPI]
 public class CoroutineWWW<T> : CoroutineExtendBase<T>
 {
-    public CoroutineWWW(IEnumerator c, T args, bool autoStart = true)
+    public CoroutineWWW(IEnumerator coroutine, T args, bool autoStart = true)
     {
-        Init(c, args, autoStart);
+        Init(coroutine, args, autoStart);
     }
 }

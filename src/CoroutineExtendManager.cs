@@ -35,9 +35,9 @@ internal class CoroutineExtendManager : MonoBehaviour
 
         public event FinishedHandler OnError;
 
-        public CoroutineState(IEnumerator c)
+        public CoroutineState(IEnumerator coroutine)
         {
-            _coroutine = c;
+            _coroutine = coroutine;
         }
 
         public bool HasStarted { get { return _hasStarted; } }

@@ -46,13 +46,13 @@ public static class Downloader
 	{
 		// A null WWW means the URL was empty. HandleEmptyUrl has already reported the error to the
 		// task, so nothing is queued.
-		var www = InitializeDownloadTask<byte[]>(downloadTask, false);
-		if (www == null)
+		var createWWW = InitializeDownloadTask<byte[]>(downloadTask, false);
+		if (createWWW == null)
 		{
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadVideoTask>(IEDownloadVideo(www, downloadTask), downloadTask, false);
+		var coroutine = new CoroutineWWW<DownloadVideoTask>(IEDownloadVideo(createWWW, downloadTask), downloadTask, false);
 		// OnError calls the finished handler, which the coroutine uses to report a forced stop
 		// such as a timeout.
 		coroutine.OnError += OnDownloadVideoFinished;
@@ -61,67 +61,67 @@ public static class Downloader
 
 	public static void DownloadBytes(DownloadBytesTask downloadTask)
 	{
-		var www = InitializeDownloadTask<byte[]>(downloadTask, false);
-		if (www == null)
+		var createWWW = InitializeDownloadTask<byte[]>(downloadTask, false);
+		if (createWWW == null)
 		{
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadBytesTask>(IEDownloadBytes(www, downloadTask), downloadTask, false);
+		var coroutine = new CoroutineWWW<DownloadBytesTask>(IEDownloadBytes(createWWW, downloadTask), downloadTask, false);
 		coroutine.OnError += OnDownloadBytesFinished;
 		HandleDownloadRequest(downloadTask, coroutine);
 	}
 
 	public static void DownloadImage(DownloadTextureTask downloadTask)
 	{
-		var www = InitializeDownloadTask<Texture2D>(downloadTask, false);
-		if (www == null)
+		var createWWW = InitializeDownloadTask<Texture2D>(downloadTask, false);
+		if (createWWW == null)
 		{
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadTextureTask>(IEDownloadImage(www, downloadTask), downloadTask, false);
+		var coroutine = new CoroutineWWW<DownloadTextureTask>(IEDownloadImage(createWWW, downloadTask), downloadTask, false);
 		coroutine.OnError += OnDownloadImageFinished;
 		HandleDownloadRequest(downloadTask, coroutine);
 	}
 
 	public static void DownloadAssetBundle(DownloadAssetBundleTask downloadTask)
 	{
-		var www = InitializeDownloadTask<AssetBundle>(downloadTask, true);
-		if (www == null)
+		var createWWW = InitializeDownloadTask<AssetBundle>(downloadTask, true);
+		if (createWWW == null)
 		{
 			return;
 		}
 
-		var coroutine = new CoroutineWWW<DownloadAssetBundleTask>(IEDownloadAssetBundle(www, downloadTask), downloadTask, false);
+		var coroutine = new CoroutineWWW<DownloadAssetBundleTask>(IEDownloadAssetBundle(createWWW, downloadTask), downloadTask, false);
 		coroutine.OnError += OnDownloadAssetBundleFinished;
 		HandleDownloadRequest(downloadTask, coroutine);
 	}
 
-	public static IEnumerator IEDownloadVideo(System.Func<WWW> www, DownloadVideoTask task)
+	public static IEnumerator IEDownloadVideo(System.Func<WWW> createWWW, DownloadVideoTask task)
 	{
-		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
+		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(createWWW, task));
 
 		OnDownloadVideoFinished(task, false);
 	}
 
-	public static IEnumerator IEDownloadBytes(System.Func<WWW> www, DownloadBytesTask task)
+	public static IEnumerator IEDownloadBytes(System.Func<WWW> createWWW, DownloadBytesTask task)
 	{
-		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
+		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(createWWW, task));
 
 		OnDownloadBytesFinished(task, false);
 	}
 
-	public static IEnumerator IEDownloadImage(System.Func<WWW> www, DownloadTextureTask task)
+	public static IEnumerator IEDownloadImage(System.Func<WWW> createWWW, DownloadTextureTask task)
 	{
-		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
+		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(createWWW, task));
 
 		OnDownloadImageFinished(task, false);
 	}
 
-	public static IEnumerator IEDownloadAssetBundle(System.Func<WWW> www, DownloadAssetBundleTask task)
+	public static IEnumerator IEDownloadAssetBundle(System.Func<WWW> createWWW, DownloadAssetBundleTask task)
 	{
-		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(www, task));
+		yield return StaticCoroutine.Instance.StartCoroutine(IERunDownload(createWWW, task));
 
 		OnDownloadAssetBundleFinished(task, false);
 	}
@@ -412,17 +412,17 @@ public static class Downloader
 			return null;
 		}
 
-		System.Func<WWW> www;
+		System.Func<WWW> createWWW;
 		if (isAssetBundle)
 		{
-			www = () => WWWHelper.CreateAssetBundleWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers, task.Args.Version);
+			createWWW = () => WWWHelper.CreateAssetBundleWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers, task.Args.Version);
 		}
 		else
 		{
-			www = () => WWWHelper.CreateGetWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers);
+			createWWW = () => WWWHelper.CreateGetWWW(task.Args.DownloadUrl, task.Args.UrlParameters, task.Args.Headers);
 		}
 		
-		return www;
+		return createWWW;
 	}
 
 	private static void HandleDownloadRequest<T1, T2>(DownloadTask<T1> downloadTask, CoroutineWWW<T2> coroutine)

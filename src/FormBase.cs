@@ -84,9 +84,9 @@ public abstract class FormBase : MonoBase
 		}
 	}
 	
-	protected void SetVisible(bool inVisible)
+	protected void SetVisible(bool isVisible)
 	{
-		gameObject.SetActive(inVisible);
+		gameObject.SetActive(isVisible);
 	}
 
 	protected virtual void DoShow()

@@ -89,21 +89,21 @@ public class FormHeader : FormBase
         bool isFirst = (_originalWidth == -1);
         if (isFirst) _originalWidth = _leftContainer.rect.width; 
         ResetOptions();
-        foreach (UIMenuItem i in options)
+        foreach (UIMenuItem option in options)
         {
-            GameObject go = (GameObject)Instantiate(i.prefab);
+            GameObject go = (GameObject)Instantiate(option.prefab);
 
             Transform t = go.transform;
             Button bttn = go.GetComponent<Button>();
 
             Helper.SetParentAndResetScale(t,OptionsContainer.transform);
 
-            if (bttn != null && i.action != null)
+            if (bttn != null && option.action != null)
             {
-                bttn.onClick.AddListener(i.action);
+                bttn.onClick.AddListener(option.action);
             }
             _currentHeaderBttns.Add(go);
-            i.InitObject(go);
+            option.InitObject(go);
         }
 
         

@@ -105,8 +105,8 @@ public class FormProductCatalog : FormBase
             // image refreshes that row.
             product.Thumbnail.SetOnSpriteUpdatedCallback(catalogItemToggle.OnSpriteUpdated);
 
-            ActionRequestData<bool, Product> grabData = new ActionRequestData<bool, Product>(OnCatalogItemOn, product);
-            catalogItemToggle.Initialize(product.Thumbnail, Color.white, product.Name, grabData);
+            ActionRequestData<bool, Product> actionData = new ActionRequestData<bool, Product>(OnCatalogItemOn, product);
+            catalogItemToggle.Initialize(product.Thumbnail, Color.white, product.Name, actionData);
 
             GroupView.AddItemToGroup(catalogRecord);
 

@@ -10,7 +10,7 @@ public class InternetManager : MonoBase
 
     private bool _isInAirplaneMode;
     private bool _hasInternetConnection;
-    private bool _isFirstInternetCheck;
+    private bool _isFirstInternetCheckDone;
     private bool _isApiVersionInvalid;
 
     //--------------------------------------------------
@@ -112,20 +112,20 @@ public class InternetManager : MonoBase
             case InternetReachabilityVerifier.Status.Mismatch:
                 // The first result always sends an event; after that, an event is sent only when
                 // the state flips.
-                if (!_isFirstInternetCheck || _hasInternetConnection)
+                if (!_isFirstInternetCheckDone || _hasInternetConnection)
                 {
                     eventName = "OnInternetLost";
                     _hasInternetConnection = false;
                 }
-                _isFirstInternetCheck = true;
+                _isFirstInternetCheckDone = true;
                 break;
             case InternetReachabilityVerifier.Status.NetVerified:
-                if (!_isFirstInternetCheck || !_hasInternetConnection)
+                if (!_isFirstInternetCheckDone || !_hasInternetConnection)
                 {
                     eventName = "OnInternetGained";
                     _hasInternetConnection = true;
                 }
-                _isFirstInternetCheck = true;
+                _isFirstInternetCheckDone = true;
                 break;
         }
 

@@ -219,11 +219,11 @@ public class LoadScreenManager : MonoBase
         // left to finish on its own. Without a callback the sequence still ends.
         if (_partitions == partitions)
         {
-            ActionRequestBase temp = _onComplete;
+            ActionRequestBase onComplete = _onComplete;
             Reset();
-            if (temp != null)
+            if (onComplete != null)
             {
-                temp.RunAction();
+                onComplete.RunAction();
             }
         }
     }

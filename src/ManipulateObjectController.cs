@@ -255,22 +255,22 @@ public class ManipulateObjectController : MonoBase, IDragHandler, IPointerClickH
 
         // The two tests below ask whether undoing only one pointer's move this frame would shorten
         // the distance, meaning that pointer moved them apart.
-        float oldScreenDistance = (_pointerEventData2.position - _pointerEventData1.position).magnitude;
+        float newScreenDistance = (_pointerEventData2.position - _pointerEventData1.position).magnitude;
         Vector2 oldPointer1ScreenPosition = _pointerEventData1.position - pointer1Delta;
-        float pointer1ScreenDistance = (_pointerEventData2.position - oldPointer1ScreenPosition).magnitude;
+        float earlierScreenDistance = (_pointerEventData2.position - oldPointer1ScreenPosition).magnitude;
 
-        Boolean pointer1ZoomsIn = oldScreenDistance > pointer1ScreenDistance;
+        Boolean pointer1ZoomsIn = newScreenDistance > earlierScreenDistance;
 
         Vector2 oldPointer2ScreenPosition = _pointerEventData2.position - pointer2Delta;
-        pointer1ScreenDistance = (_pointerEventData1.position - oldPointer2ScreenPosition).magnitude;
+        earlierScreenDistance = (_pointerEventData1.position - oldPointer2ScreenPosition).magnitude;
 
-        Boolean pointer2ZoomsIn = oldScreenDistance > pointer1ScreenDistance;
+        Boolean pointer2ZoomsIn = newScreenDistance > earlierScreenDistance;
 
         // Distance before either pointer moved; amountZoomed is how much the gap changed this
         // frame.
-        Vector2 oldPointerScreenPosition = oldPointer2ScreenPosition - oldPointer1ScreenPosition;
-        pointer1ScreenDistance = (oldPointerScreenPosition).magnitude;
-        float amountZoomed = Mathf.Abs(oldScreenDistance - pointer1ScreenDistance);
+        Vector2 oldPointerOffset = oldPointer2ScreenPosition - oldPointer1ScreenPosition;
+        earlierScreenDistance = (oldPointerOffset).magnitude;
+        float amountZoomed = Mathf.Abs(newScreenDistance - earlierScreenDistance);
 
         Single scaleDelta = amountZoomed * _baseZoomSpeedTouch;
         // With one pointer still, its partner decides the direction; if both move in opposite
@@ -313,10 +313,10 @@ public class ManipulateObjectController : MonoBase, IDragHandler, IPointerClickH
 
         // A sum, not an average, of both deltas, so the pan speed doubles when both fingers move
         // together.
-        Vector2 averageDelta = pointer2Delta;
-        averageDelta += pointer1Delta;
+        Vector2 summedDelta = pointer2Delta;
+        summedDelta += pointer1Delta;
 
-        Vector3 movement3D = averageDelta * _baseMoveSpeed * MoveSpeed;
+        Vector3 movement3D = summedDelta * _baseMoveSpeed * MoveSpeed;
 
         MoveObject(movement3D);
     }

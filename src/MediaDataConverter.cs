@@ -12,10 +12,10 @@ public class MediaDataConverter : JsonCreationConverter<MediaData>
 	/// </summary>
 	protected override Type GetType(Type objectType, JObject jObject)
 	{
-        string s = (string)jObject.Property("type") ?? (string)jObject.Property("Type");
-        s = s.ToLower();
+        string typeString = (string)jObject.Property("type") ?? (string)jObject.Property("Type");
+        typeString = typeString.ToLower();
 
-		switch(s)
+		switch(typeString)
 		{
 		    case "document":
                 case "pdf":
@@ -27,7 +27,7 @@ public class MediaDataConverter : JsonCreationConverter<MediaData>
 		    case "model":
 			    return typeof(ModelMedia);
 		    default:
-			    throw new ApplicationException(String.Format("The given Document Data type {0} is not supported!", s));
+			    throw new ApplicationException(String.Format("The given Document Data type {0} is not supported!", typeString));
 		}
 	}
 

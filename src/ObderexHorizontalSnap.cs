@@ -272,10 +272,10 @@ public class ObderexHorizontalSnap : MonoBehaviour, IEventSystemHandler, IBeginD
         this.LerpToClosest();
 
         // how many screens per second did we move?
-        float distance = Mathf.Abs(dragDistanceX) / _fastSwipeCounter / _dpi / (Time.time - _startDragTime);
+        float swipeSpeed = Mathf.Abs(dragDistanceX) / _fastSwipeCounter / _dpi / (Time.time - _startDragTime);
 
         // ceil it to get the number of pages to move in our favor, in the drag direction
-        var screensToMove = (Mathf.CeilToInt(distance / 5f) - 1) * _dragDir;
+        var screensToMove = (Mathf.CeilToInt(swipeSpeed / 5f) - 1) * _dragDir;
 
         // complete movement
         MoveScreens(screensToMove);

@@ -79,18 +79,18 @@ public class ScrollRectExtension : MonoBase {
     // required for some other scroll animations we're doing
     public void ForceUpdate() {
         if (DisableScrollingIfNotLargeEnough) {
-            var scrollRectZ = GetComponent<RectTransform>().rect;
-            var sizeFitterZ = _sizeFitter.GetComponent<RectTransform>().rect;
+            var scrollRectRect = GetComponent<RectTransform>().rect;
+            var sizeFitterRect = _sizeFitter.GetComponent<RectTransform>().rect;
             bool isSizeFitterLarger = false;
             if (_scrollRect.vertical) {
                 // A 2 unit slack, plus flooring the content size, keeps rounding noise from
                 // turning scrolling on.
-                if (Mathf.Floor(sizeFitterZ.size.y) > scrollRectZ.size.y + 2) {
+                if (Mathf.Floor(sizeFitterRect.size.y) > scrollRectRect.size.y + 2) {
                     isSizeFitterLarger = true;
                 }
             }
             if (_scrollRect.horizontal) {
-                if (Mathf.Floor(sizeFitterZ.size.x) > scrollRectZ.size.x + 2) {
+                if (Mathf.Floor(sizeFitterRect.size.x) > scrollRectRect.size.x + 2) {
                     isSizeFitterLarger = true;
                 }
             }

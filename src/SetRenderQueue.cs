@@ -12,17 +12,17 @@ public class SetRenderQueue : MonoBase {
     }
     void ApplyRenderQueue()
     {
-        List<Renderer> mats;
+        List<Renderer> renderers;
         if (ApplyToChildren) {
             // Inactive children are included.
-            mats = new List<Renderer>(GetComponentsInChildren<Renderer>(true));
+            renderers = new List<Renderer>(GetComponentsInChildren<Renderer>(true));
         } else {
-           mats = new List<Renderer>{ GetComponent<Renderer>() };
+           renderers = new List<Renderer>{ GetComponent<Renderer>() };
         }
-        foreach (Renderer mat in mats) {
+        foreach (Renderer renderer in renderers) {
             // Reading material gives each renderer its own material copy, so shared materials keep
             // their queue.
-            mat.material.renderQueue = RenderQueue;
+            renderer.material.renderQueue = RenderQueue;
         }
     }
 	

@@ -27,7 +27,7 @@ public static class ShaderPropertyMapping
         _propertyMappings.Add(propertyType,scriptName);
     }
 
-    public static string GetShaderName(ShaderPropertyType shaderPropertyType)
+    public static string GetPropertyName(ShaderPropertyType shaderPropertyType)
     {
         // An unmapped type throws KeyNotFoundException; there is no fallback here.
         return _propertyMappings[shaderPropertyType];

@@ -8,9 +8,9 @@ public class UIMenuItem {
     public GameObject prefab;
     public UnityAction action;
 
-    public UIMenuItem(GameObject go, UnityAction a) {
+    public UIMenuItem(GameObject go, UnityAction action) {
         prefab = go;
-        action = a;
+        this.action = action;
     }
 
     public virtual void InitObject(GameObject spawnedObj) { }

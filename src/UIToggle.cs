@@ -106,7 +106,7 @@ public class UIToggleMenuItem : UIMenuItem {
 
 	private bool _active;
 
-	public UIToggleMenuItem(GameObject go, UnityEngine.Events.UnityAction a, bool active) : base(go, a) {
+	public UIToggleMenuItem(GameObject go, UnityEngine.Events.UnityAction action, bool active) : base(go, action) {
 		_active = active;
 	}
 
