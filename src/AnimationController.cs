@@ -168,9 +168,7 @@ public class AnimationController : MonoBase
         {
             return;
         }
-        AnimationStateExt currAnimState = _animationStates[animationNumber - 1];
-        string animationName = currAnimState.Name;
-        PlayAnimation(animationName, direction);
+        PlayAnimation(_animationStates[animationNumber - 1].Name, direction);
     }
 
     public void PlayAnimation(string animationName, eAnimateDirection direction = eAnimateDirection.Forward)

@@ -299,8 +299,7 @@ public class AssetBundleCache : MonoBase
 
   private void AddLoadedBundle(AssetBundle bundle, DownloadTaskArgs args)
   {
-    AssetBundleReference bundleReference = new AssetBundleReference(bundle);
-    _loadedBundles[args.Key] = bundleReference;
+    _loadedBundles[args.Key] = new AssetBundleReference(bundle);
   }
 
   /// <summary>
@@ -321,8 +320,7 @@ public class AssetBundleCache : MonoBase
   {
     yield return null;
 
-    bool unloaded = bundle.UnloadIfNoReferences();
-    if (unloaded)
+    if (bundle.UnloadIfNoReferences())
       _loadedBundles.Remove(url);
   }
 

@@ -60,16 +60,16 @@ public class BuildSettings : MonoBase
 			if(!string.IsNullOrEmpty(_overrideServerUrl))
 				return _overrideServerUrl;
 
-			switch((int)BuildType)
+			switch(BuildType)
 			{
-			case (int)eBuildType.Development:
+			case eBuildType.Development:
 				return ServerUrlDev;
-			case (int)eBuildType.Test:
+			case eBuildType.Test:
 				return ServerUrlTest;
-			case (int)eBuildType.Stage:
+			case eBuildType.Stage:
 				return ServerUrlStage;
-			case (int)eBuildType.ProductionWeblink:
-			case (int)eBuildType.ProductionStore:
+			case eBuildType.ProductionWeblink:
+			case eBuildType.ProductionStore:
 				return ServerUrlProd;
 			// Values outside the enum fall back to the test server.
 			default:

@@ -10,8 +10,7 @@ public static class CoroutineUtils
     /// </summary>
     public static CoroutineExtend CreateTimeoutRequest<T>(CoroutineExtendBase<T> coroutine, float seconds)
     {
-        CoroutineExtend coroutineExtend = new CoroutineExtend(IEAddTimeout(coroutine, seconds), null, false);
-        return coroutineExtend;
+        return new CoroutineExtend(IEAddTimeout(coroutine, seconds), null, false);
     }
 
     public static IEnumerator IEAddTimeout<T>(CoroutineExtendBase<T> coroutine, float seconds)

@@ -125,8 +125,7 @@ public class DownloadManager : MonoBase
         // An empty string means nothing failed.
         string errorMessage = string.Empty;
 
-        int numberOfFailures = _failedDownloads.Count;
-        if (numberOfFailures > 0)
+        if (_failedDownloads.Count > 0)
         {
             errorMessage = "Failed to download " + _failedDownloads.Count + " " + _mediaName;
         }

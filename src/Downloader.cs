@@ -165,26 +165,22 @@ public static class Downloader
 
 	private static void OnDownloadVideoFinished(DownloadVideoTask task, bool wasForceStopped)
 	{
-		string assetName = "video";
-		HandleDownloadFinished(task, wasForceStopped, assetName, GetBytes, DownloadVideo);
+		HandleDownloadFinished(task, wasForceStopped, "video", GetBytes, DownloadVideo);
 	}
 
 	private static void OnDownloadBytesFinished(DownloadBytesTask task, bool wasForceStopped)
 	{
-		string assetName = "bytes";
-		HandleDownloadFinished(task, wasForceStopped, assetName, GetBytes, DownloadBytes);
+		HandleDownloadFinished(task, wasForceStopped, "bytes", GetBytes, DownloadBytes);
 	}
 
 	private static void OnDownloadImageFinished(DownloadTextureTask task, bool wasForceStopped)
 	{
-		string assetName = "Texture2D";
-		HandleDownloadFinished(task, wasForceStopped, assetName, GetTexture, DownloadImage);
+		HandleDownloadFinished(task, wasForceStopped, "Texture2D", GetTexture, DownloadImage);
 	}
 
 	private static void OnDownloadAssetBundleFinished(DownloadAssetBundleTask task, bool wasForceStopped)
 	{
-		string assetName = "asset bundle";
-		HandleDownloadFinished(task, wasForceStopped, assetName, GetAssetBundle, DownloadAssetBundle);
+		HandleDownloadFinished(task, wasForceStopped, "asset bundle", GetAssetBundle, DownloadAssetBundle);
 	}
 
 	/// <summary>

@@ -25,8 +25,7 @@ public abstract class FileCache : MonoBase
   public bool IsCached(CacheFile cacheFile, out string cachePath)
   {
     cachePath = FileCacheHelper.GetCachePathForFile(cacheFile.Url, cacheFile.Filename, _cacheFolderName, cacheFile.Extension);
-    bool isCached = FileCacheHelper.DoesFileExistInCache(cachePath, cacheFile.Version);
-    return isCached;
+    return FileCacheHelper.DoesFileExistInCache(cachePath, cacheFile.Version);
   }
 
   /// <summary>
@@ -71,8 +70,7 @@ public abstract class FileCache : MonoBase
   #region Helper functions
   protected void DeleteAllFilesInCache()
   {
-    string path = GetRootFolderPath();
-    FileHelper.DeleteAllFilesInFolder(path);
+    FileHelper.DeleteAllFilesInFolder(GetRootFolderPath());
   }
 
   /// <summary>
@@ -83,15 +81,12 @@ public abstract class FileCache : MonoBase
     string extension = Path.GetExtension(filename);
     filename = Path.GetFileNameWithoutExtension(filename);
 
-    string path = FileCacheHelper.GetCachePathForFile(filename, _cacheFolderName, extension);
-
-    return path;
+    return FileCacheHelper.GetCachePathForFile(filename, _cacheFolderName, extension);
   }
 
   private string GetRootFolderPath()
   {
-    string path = FileCacheHelper.GetCacheRootPath(_cacheFolderName);
-    return path;
+    return FileCacheHelper.GetCacheRootPath(_cacheFolderName);
   }
   #endregion
 

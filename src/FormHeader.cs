@@ -91,7 +91,7 @@ public class FormHeader : FormBase
         ResetOptions();
         foreach (UIMenuItem option in options)
         {
-            GameObject go = (GameObject)Instantiate(option.prefab);
+            GameObject go = Instantiate(option.prefab);
 
             Transform t = go.transform;
             Button bttn = go.GetComponent<Button>();

@@ -122,7 +122,7 @@ public class FormIsolation : FormBase
 
     private void CreateIsolationOption(Isolation isolation, Transform parent, int id)
     {
-        GameObject isolationOptionGameObject = (GameObject)Instantiate(IsolationOptionPrefab);
+        GameObject isolationOptionGameObject = Instantiate(IsolationOptionPrefab);
         MenuOption menuOption = new MenuOption()
         {Id=id, Label = isolation.DisplayName};
         // Each option carries exactly one action naming the child mesh;

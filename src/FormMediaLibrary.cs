@@ -79,8 +79,7 @@ public class FormMediaLibrary : FormBase
         }
 
         MediaComponent mediaComponent = (MediaComponent)component;
-        MediaData.eType type = mediaComponent.Media.Type;
-        switch (type)
+        switch (mediaComponent.Media.Type)
         {
             case MediaData.eType.Image:
                 Hide();

@@ -110,8 +110,7 @@ public class FormMultiCatalog : FormBase
 
 	public bool DoesCatalogSelectDataExistInCache()
 	{
-		bool catalogDataExists = _landingPageMediaOfflineData.DoesDataExistInCache(GetUsernameFieldText());
-		return catalogDataExists;
+		return _landingPageMediaOfflineData.DoesDataExistInCache(GetUsernameFieldText());
 	}
 		
 	public void OnFailedToShowCatalog(HttpError error)

@@ -100,8 +100,7 @@ public class HttpRequest : MonoBehaviour
 	{
 		// The container is destroyed when this is the last request on it. DestroyImmediate takes
 		// this component with the container.
-		var components = _httpContainer.GetComponents<HttpRequest>();
-		if (components.Length == 1)
+		if (_httpContainer.GetComponents<HttpRequest>().Length == 1)
 		{
 			DestroyImmediate(_httpContainer);
 			_httpContainer = null;
@@ -129,8 +128,7 @@ public class HttpRequest : MonoBehaviour
 
 	public string GetFullUrl()
 	{
-		var url = WWWHelper.AddUrlParameters(Url, UrlParameters);
-		return url;
+		return WWWHelper.AddUrlParameters(Url, UrlParameters);
 	}
 
 	protected bool BeforeSend()
@@ -197,8 +195,7 @@ public class HttpRequest : MonoBehaviour
 
 	private IEnumerator DoSend()
 	{
-		var send = BeforeSend();
-		if (!send)
+		if (!BeforeSend())
 		{
 			yield break;
 		}

@@ -23,8 +23,7 @@ public class LocalUserDataManager : MonoBase
             return null;
         }
 
-        LocalCatalogData catalogData = _userData.GetCatalogData(catalog.Id);
-        return catalogData;
+        return _userData.GetCatalogData(catalog.Id);
     }
 
     public SavedCustomization GetSavedCustomization(Catalog catalog, Product product)

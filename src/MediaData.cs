@@ -216,9 +216,7 @@ public abstract class MediaData
 			return;
 		}
 
-        bool isCached = IsCached();
-
-        if(!isCached)
+        if(!IsCached())
         {
             if(_downloadManager.UseCacheOnly)
             {

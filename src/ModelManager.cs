@@ -66,8 +66,7 @@ public class ModelManager : DownloadManager
     {
         // The cache is keyed by the logged-in username plus the catalog id, so one user never
         // reads another user's cached catalog.
-        bool doesDataExist = _catalogOfflineData.DoesDataExistInCache(FormLogin.Instance.GetActiveLoginUsername(),catalogID.ToString());
-        return doesDataExist;
+        return _catalogOfflineData.DoesDataExistInCache(FormLogin.Instance.GetActiveLoginUsername(),catalogID.ToString());
     }
 
     public void SignalErrorLoadingCatalog(HttpError error) 

@@ -197,8 +197,7 @@ public class ObderexHorizontalSnap : MonoBehaviour, IEventSystemHandler, IBeginD
     public int GetCurrentScreen() {
         // The page is taken from the normalized scroll position rather than from _currentScreen,
         // so it follows the real content position.
-        int currentScreen = Mathf.RoundToInt(_scrollRect.horizontalNormalizedPosition*(_pages - 1));
-        return currentScreen;
+        return Mathf.RoundToInt(_scrollRect.horizontalNormalizedPosition*(_pages - 1));
     }
     #endregion
 

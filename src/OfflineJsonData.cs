@@ -34,9 +34,7 @@ public class OfflineJsonData
 		username = username.ToLower();
 			
 		// For example "catalog", "7" and "Bob" make "catalog_7_bob".
-		string key = uniqueKey + "_" + secondaryKey + "_" + username;
-
-		return key;
+		return uniqueKey + "_" + secondaryKey + "_" + username;
 	}
 
 	public bool DoesDataExistInCache(string username)
@@ -51,9 +49,7 @@ public class OfflineJsonData
 		
 	public static bool DoesDataExistInCache(string uniqueKey, string secondaryKey, string username)
 	{
-		bool result = PlayerPrefs.HasKey(GetPlayerPrefsKey(uniqueKey, secondaryKey, username));
-			
-		return result;
+		return PlayerPrefs.HasKey(GetPlayerPrefsKey(uniqueKey, secondaryKey, username));
 	}
 
 	public string GetJsonData()

@@ -21,8 +21,7 @@ public class OfflineModeView : LoginAlternateView
 			return;
 		}
 
-        bool isLoginValid = IsLastLoginValid();
-	    if (isLoginValid)
+	    if (IsLastLoginValid())
 	    {
             FormLogin.Instance.SetSubmitButtonShown(false);
             TitleScreenManager.Instance.ShowLoadScreen(false);

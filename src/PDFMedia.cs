@@ -44,8 +44,7 @@ public class PDFMedia : MediaData
 	public override bool IsCached()
 	{
 		FileCache.CacheFile file = new FileCache.CacheFile(Url, CacheName, _extension, Version);
-		bool isCached = PdfCache.Instance.IsCached(file);
-		return isCached;
+		return PdfCache.Instance.IsCached(file);
 	}
 
 	protected override void OnBaseDeserialized ()

@@ -82,8 +82,7 @@ public class ScreenHelper : MonoBase
         if (CameraInfoMain != null && cam == CameraInfoMain.Camera)
             return CameraInfoMain;
 
-        CameraInfo info = new CameraInfo(cam);
-        return info;
+        return new CameraInfo(cam);
     }
     /// <summary>
     /// A request for the main camera at the depth of its cached info returns that info.
@@ -94,8 +93,7 @@ public class ScreenHelper : MonoBase
         if (CameraInfoMain != null && camera == CameraInfoMain.Camera && distanceInZ == CameraInfoMain.DistanceInZ)
             return CameraInfoMain;
 
-        CameraInfo info = new CameraInfo(camera, distanceInZ);
-        return info;
+        return new CameraInfo(camera, distanceInZ);
     }
 
     public Vector3 ConvertPositionFromCamera3DToGui(Vector3 position)
@@ -153,8 +151,7 @@ public class ScreenHelper : MonoBase
         Vector3 viewPortPercentage = startCamera.WorldToViewportPoint(position);
 
         //Determine the worldPos on other camera
-        Vector3 posConverted = endCamera.ViewportToWorldPoint(viewPortPercentage);
-        return posConverted;
+        return endCamera.ViewportToWorldPoint(viewPortPercentage);
     }
 }
 

@@ -172,13 +172,11 @@ public class ServerAPI : MonoBase
 
     public Dictionary<string, string> GetSessionParameters()
     {
-        Dictionary<string, string> parameters = new Dictionary<string, string>()
+        return new Dictionary<string, string>()
         {
             { "Authorization", _sessionToken },
             { USER_AGENT_KEY, USER_AGENT_VALUE },
         };
-
-        return parameters;
     }
 
     public HttpRequest CreateHttpRequest(string url)

@@ -31,8 +31,7 @@ public class VideoMedia : MediaData
     public override bool IsCached()
     {
 		FileCache.CacheFile file = new FileCache.CacheFile(Url, CacheName, _extension, Version);
-		bool isCached = VideoCache.Instance.IsCached(file);
-		return isCached;
+		return VideoCache.Instance.IsCached(file);
 	}
 
 	protected override void OnBaseDeserialized ()
