@@ -250,7 +250,7 @@ public static class Downloader
 	{
 		// 999 is the code given to forced stops. The message assumes the stop came from the
 		// timeout.
-		var error = new HttpError("An asset timed out when downloading. Please check your internet connection.", 999);
+		var error = new HttpError("An asset timed out when downloading. Please check your internet connection.", ServerErrorMessages.NoDataErrorCode);
 		task.Args.Error = error;
 		HandleDownloadError(task, messageText, error);
 	}

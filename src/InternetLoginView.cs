@@ -31,7 +31,7 @@ public abstract class InternetLoginView : LoginAlternateView
 		if (string.IsNullOrEmpty(username))
 		{
 			UsernameInputView.HighlightFieldInvalid();
-            HttpError error = new HttpError("Please enter an email", 999);
+            HttpError error = new HttpError("Please enter an email", ServerErrorMessages.NoDataErrorCode);
             OnLoginFailed(error);
 			return;
 		}
@@ -40,7 +40,7 @@ public abstract class InternetLoginView : LoginAlternateView
 		if (string.IsNullOrEmpty(password))
 		{
 			PasswordInputView.HighlightFieldInvalid();
-		    HttpError error = new HttpError(GetPasswordCannotBeEmptyErrorText(), 999);
+		    HttpError error = new HttpError(GetPasswordCannotBeEmptyErrorText(), ServerErrorMessages.NoDataErrorCode);
 			OnLoginFailed(error);
 			return;
 		}
@@ -63,7 +63,7 @@ public abstract class InternetLoginView : LoginAlternateView
 			return true;
 		}
 
-	    HttpError error = new HttpError("No internet detected. Please check your connection or switch to offline mode.", 999);
+	    HttpError error = new HttpError("No internet detected. Please check your connection or switch to offline mode.", ServerErrorMessages.NoDataErrorCode);
         OnLoginFailed(error);
         return false;
 	}
@@ -85,7 +85,7 @@ public abstract class InternetLoginView : LoginAlternateView
 
 		switch (error.ErrorCode)
 		{
-			case 401:
+			case ServerErrorMessages.NotAuthorizedErrorCode:
 				UsernameInputView.HighlightFieldInvalid();
 				PasswordInputView.HighlightFieldInvalid();
 				break;
@@ -93,12 +93,12 @@ public abstract class InternetLoginView : LoginAlternateView
 				UsernameInputView.HighlightFieldInvalid();
 				break;
 
-            case 403:
-            case 500:
-            case 502:
+            case ServerErrorMessages.ForbiddenErrorCode:
+            case ServerErrorMessages.ServerErrorCode:
+            case ServerErrorMessages.BadServerErrorCode:
 				break;
 
-            case 999:
+            case ServerErrorMessages.NoDataErrorCode:
                 serverErrorData = CreateCustomServerError(error.CustomMessage, true);
                 break;
 
@@ -106,7 +106,7 @@ public abstract class InternetLoginView : LoginAlternateView
 			{
 			    if (!InternetManager.Instance.HasInternetConnection || WWWHelper.IsErrorFromNoInternet(error))
 			    {
-			        serverErrorData = new ServerErrorData(999, "No internet detected. Please check your connection or switch to offline mode.", string.Empty, string.Empty);
+			        serverErrorData = new ServerErrorData(ServerErrorMessages.NoDataErrorCode, "No internet detected. Please check your connection or switch to offline mode.", string.Empty, string.Empty);
 			    }
 				break;
 			}

@@ -29,11 +29,11 @@ public abstract class LoginAlternateView : BaseView
 		ServerErrorData serverErrorData;
         if (showContactSupport)
         {
-			serverErrorData = new ServerErrorData(999, errorMessage, "Contact Support", "https://support.vendor.example");
+			serverErrorData = new ServerErrorData(ServerErrorMessages.NoDataErrorCode, errorMessage, "Contact Support", "https://support.vendor.example");
         }
         else
         {
-			serverErrorData = new ServerErrorData(999, errorMessage, string.Empty, string.Empty);
+			serverErrorData = new ServerErrorData(ServerErrorMessages.NoDataErrorCode, errorMessage, string.Empty, string.Empty);
         }
 
 		return serverErrorData;

@@ -107,7 +107,7 @@ public class ManipulateObjectController : MonoBase, IDragHandler, IPointerClickH
 
             // A fresh zero velocity each frame makes SmoothDamp a plain per-frame decay towards
             // zero with smooth time 0.1 × MomentumDecay.
-            Vector2 dampSpeed = new Vector2(0, 0);
+            Vector2 dampSpeed = Vector2.zero;
             _rotationFalloff = Vector2.SmoothDamp(_rotationFalloff, Vector2.zero, ref dampSpeed, _baseMomentumDecay * MomentumDecay);
 
             if (Mathf.Abs(_rotationFalloff.x) < _closeToZero)

@@ -146,7 +146,7 @@ public class ModelManager : DownloadManager
             switch(_loadType)
             {
                 case eDownloadType.Normal:
-                    HttpError error = new HttpError("This catalog contains no products. Please add some in the MELVARIO dashboard.", 999);
+                    HttpError error = new HttpError("This catalog contains no products. Please add some in the MELVARIO dashboard.", ServerErrorMessages.NoDataErrorCode);
                     SignalErrorLoadingCatalog(error);
                     break;
                 case eDownloadType.DownloadOnly:
@@ -165,7 +165,7 @@ public class ModelManager : DownloadManager
                 case eDownloadType.UseCacheOnly:
                     // Reached only by a cache-only load, which does not call this handler in the
                     // shown flow.
-                    error = new HttpError("No downloaded data for this catalog. Please retry in online mode.", 999);
+                    error = new HttpError("No downloaded data for this catalog. Please retry in online mode.", ServerErrorMessages.NoDataErrorCode);
                     DownloadCatalogDataFromCache(error);
                     break;
             }
@@ -278,12 +278,12 @@ public class ModelManager : DownloadManager
                 }
                 else
                 {
-                    HttpError error = new HttpError("No internet connection or downloaded data. Please connect to the internet and retry", 999);
+                    HttpError error = new HttpError("No internet connection or downloaded data. Please connect to the internet and retry", ServerErrorMessages.NoDataErrorCode);
                     OnCatalogDataError(error);
                 }
                 break;
             case eDownloadType.UseCacheOnly:
-                HttpError cacheError = new HttpError("No downloaded data for this catalog. Please retry in online mode.", 999);
+                HttpError cacheError = new HttpError("No downloaded data for this catalog. Please retry in online mode.", ServerErrorMessages.NoDataErrorCode);
                 DownloadCatalogDataFromCache(cacheError);
                 break;
         }
@@ -318,7 +318,7 @@ public class ModelManager : DownloadManager
         catch(Exception e)
         {
             Debug.LogException(e);
-            SignalErrorLoadingCatalog(new HttpError("Unrecoverable data error.", 999));
+            SignalErrorLoadingCatalog(new HttpError("Unrecoverable data error.", ServerErrorMessages.NoDataErrorCode));
         }
     }
 

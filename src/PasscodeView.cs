@@ -11,7 +11,7 @@ public class PasscodeView : InternetLoginView
         base.Awake();
 
         _serverErrorMessages.AddDefaultServerErrorMessages();
-        _serverErrorMessages.AddErrorData(new ServerErrorData(401, "Passcode is invalid", "Need Help?", "https://dashboard.vendor.example/forgot-password"));
+        _serverErrorMessages.AddErrorData(new ServerErrorData(ServerErrorMessages.NotAuthorizedErrorCode, "Passcode is invalid", "Need Help?", "https://dashboard.vendor.example/forgot-password"));
     }
 
 	public override void Initialize()

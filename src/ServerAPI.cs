@@ -323,7 +323,7 @@ public class ServerAPI : MonoBase
         // An empty login response is reported as a 401 to every waiting caller.
         if (JsonHelper.IsEmptyJsonOrString(data))
         {
-            OnLoginError(new HttpError(401));
+            OnLoginError(new HttpError(ServerErrorMessages.NotAuthorizedErrorCode));
             return;
         }
 

@@ -18,11 +18,11 @@ public class ServerErrorMessages
 
     public static ServerErrorData DefaultError      = new ServerErrorData(-1, "Failed to connect to Melvario.", "Contact Support", "https://support.viewer-service.example");
     public static ServerErrorData DefaultErrorCustom = new ServerErrorData(-1, "Failed to connect to Melvario.", "Contact Support", "https://support.viewer-service.example");
-    public static ServerErrorData DefaultError401   = new ServerErrorData(401, "Email/Password is incorrect.", "Need Help?", "https://dashboard.viewer-service.example/forgot-password");
-    public static ServerErrorData DefaultError403   = new ServerErrorData(403, "You do not have permissions to execute the function.", "Contact Support", "https://support.viewer-service.example");
+    public static ServerErrorData DefaultError401   = new ServerErrorData(NotAuthorizedErrorCode, "Email/Password is incorrect.", "Need Help?", "https://dashboard.viewer-service.example/forgot-password");
+    public static ServerErrorData DefaultError403   = new ServerErrorData(ForbiddenErrorCode, "You do not have permissions to execute the function.", "Contact Support", "https://support.viewer-service.example");
     public static ServerErrorData DefaultError422   = new ServerErrorData(422, "Email is invalid", "Contact Support", "https://support.viewer-service.example");
-    public static ServerErrorData DefaultError500   = new ServerErrorData(500, "Failed to connect to Melvario.", "Contact Support", "https://support.viewer-service.example");
-    public static ServerErrorData DefaultError502   = new ServerErrorData(502, "Failed to connect to Melvario.", "Contact Support", "https://support.viewer-service.example");
+    public static ServerErrorData DefaultError500   = new ServerErrorData(ServerErrorCode, "Failed to connect to Melvario.", "Contact Support", "https://support.viewer-service.example");
+    public static ServerErrorData DefaultError502   = new ServerErrorData(BadServerErrorCode, "Failed to connect to Melvario.", "Contact Support", "https://support.viewer-service.example");
 
     public void AddDefaultServerErrorMessages()
     {

@@ -3,6 +3,6 @@ using UnityEngine.UI;
 public class UITouchable : Graphic {
 	protected override void Awake() {
 		// Fully transparent, so it draws nothing visible but can still receive raycasts.
-		color = new UnityEngine.Color(0, 0, 0, 0);
+		color = UnityEngine.Color.clear;
 	}
 }
