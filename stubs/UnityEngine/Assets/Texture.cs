@@ -83,7 +83,7 @@ namespace UnityEngine
             _pixels = new Color[_width * _height];
             for (int i = 0; i < _pixels.Length; i++)
             {
-                _pixels[i] = new Color(1f, 1f, 1f, 1f);
+                _pixels[i] = Color.white;
             }
         }
 
@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             if (_width == 0 || _height == 0)
             {
-                return new Color(0f, 0f, 0f, 0f);
+                return Color.clear;
             }
             x = Math.Min(Math.Max(x, 0), _width - 1);
             y = Math.Min(Math.Max(y, 0), _height - 1);

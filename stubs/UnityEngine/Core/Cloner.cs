@@ -93,9 +93,9 @@ namespace UnityEngine
             foreach (Component c in go._components)
             {
                 if (c is Transform || c._destroyed) { continue; }
-                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                copy.Attach(cc);
-                map[c] = cc;
+                Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy.Attach(componentCopy);
+                map[c] = componentCopy;
                 sources.Add(c);
             }
             foreach (Transform child in source._children)

@@ -163,7 +163,7 @@ namespace UnityEngine
             if (_colors.TryGetValue(propertyName, out value)) { return value; }
             Vector4 v;
             if (_vectors.TryGetValue(propertyName, out v)) { return v; }
-            return propertyName == "_Color" || propertyName == "_SpecColor" ? Color.white : new Color(0f, 0f, 0f, 0f);
+            return propertyName == "_Color" || propertyName == "_SpecColor" ? Color.white : Color.clear;
         }
 
         public void SetFloat(string propertyName, float value) { _floats[propertyName] = value; }

@@ -40,8 +40,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            object result = method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value });
-            IEnumerator routine = result as IEnumerator;
+            IEnumerator routine = method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
             if (routine == null) { return null; }
             if (_gameObject == null || !_gameObject.IsLiveActive)
             {

@@ -68,7 +68,7 @@ namespace UnityEngine
         private Rect ParentRect()
         {
             RectTransform parentRect = _parent as RectTransform;
-            return parentRect == null ? new Rect(0f, 0f, 0f, 0f) : parentRect.rect;
+            return parentRect == null ? Rect.zero : parentRect.rect;
         }
 
         private Vector2 AnchorSpan()

@@ -68,8 +68,7 @@ namespace UnityEngine.Headless
                 if (mb != null && !mb._started && IsRunning(mb))
                 {
                     mb._started = true;
-                    object result = Call(mb, "Start");
-                    IEnumerator routine = result as IEnumerator;
+                    IEnumerator routine = Call(mb, "Start") as IEnumerator;
                     if (routine != null && IsRunning(mb))
                     {
                         Coroutines.Start(mb, routine, "Start");

@@ -132,8 +132,7 @@ namespace UnityEngine.Headless
         public static string Show(string path = null)
         {
             var output = new StringBuilder();
-            List<Entry> all = ActiveEntries();
-            var suffixes = new SuffixIndex(all);
+            var suffixes = new SuffixIndex(ActiveEntries());
             if (!string.IsNullOrEmpty(path))
             {
                 GameObject root = Find(path);

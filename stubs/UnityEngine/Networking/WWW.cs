@@ -34,7 +34,7 @@ namespace UnityEngine
         private bool _assetBundleRead;
         private bool _isDisposed;
 
-        public WWW(string url) : this(url, null, (Dictionary<string, string>)null)
+        public WWW(string url) : this(url, null, null)
         {
         }
 
